@@ -1,0 +1,14 @@
+using UnityEngine;
+using UnityEngine.UI;
+public class HotWordsItem : MonoBase
+{
+    public delegate void ItemClickDelegate(string words);
+    public ItemClickDelegate itemClickCallBack;
+
+    [SerializeField]
+    Text mContent;
+    public void SetData(string content)
+    {
+        mContent.text = content;
+    }
+}

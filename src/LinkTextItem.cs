@@ -1,0 +1,23 @@
+using UnityEngine;
+using VRStandardAssets.Utils;
+
+public class LinkTextItem : MonoBehaviour
+{
+    public delegate void LinkTextClickDelegate(string text);
+    public LinkTextClickDelegate clickLinkTextCallBack;
+    private string linkContent;
+
+    public void Init(string linkstr)
+    {
+        linkContent = linkstr;
+        VRInteractiveItem mInteractItem = gameObject.AddComponent<VRInteractiveItem>();
+        VRBtnSelect mVRBtnSelect = gameObject.AddComponent<VRBtnSelect>();
+        mVRBtnSelect.OnSelected += () => {
+            if (clickLinkTextCallBack != null)
+            {
+                Debuger.Log("click LinkTextItem:" + linkstr);
+                clickLinkTextCallBack(linkContent);
+            }
+        };
+    }
+}

@@ -1,0 +1,9 @@
+namespace MITEMEX
+{
+    public enum LogLevel
+    {
+        Debug,
+        Info,
+        Error
+    }
+}

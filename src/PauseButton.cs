@@ -1,0 +1,7 @@
+public class PauseButton : UIButton
+{
+	public override void Response()
+	{
+		PlayerManager.Instance.Player.Pause();
+	}
+}

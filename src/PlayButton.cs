@@ -1,0 +1,7 @@
+public class PlayButton : UIButton
+{
+	public override void Response()
+	{
+		PlayerManager.Instance.Player.Play();
+	}
+}

@@ -1,0 +1,11 @@
+public enum PlayerState
+{
+    Initialized,
+    Preparing,
+    Prepared,
+    Started,
+    Paused,
+    Stopped,
+    Completed,
+    Dead
+}

@@ -1,0 +1,6 @@
+public class PrepareButton : UIButton
+{
+	public override void Response()
+	{
+	}
+}

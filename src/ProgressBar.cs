@@ -1,0 +1,59 @@
+using System;
+using UnityEngine;
+
+public class ProgressBar : UIButton 
+{
+    public bool startUpdate;
+    public Transform bufferd;
+    public Transform played;
+    public Transform total;
+    
+    
+    // Use this for initialization
+    void Start()
+    {
+        base.Start();
+        anim = false;
+        originX =  total.position.x + total.localScale.x/2;
+        totalX = total.localScale.x;
+        startUpdate = false;
+    }
+	
+
+
+    public float originX;
+    public float totalX;
+
+    // Update is called once per frame
+    void Update()
+    {
+        base.Update();
+        //实时刷新显示进度
+        if (startUpdate) UpdateProgressBar();		
+    }
+    public override void Response()
+    {
+        //控制播放信息跳转
+        Vector3 v = hit.point;
+        float nowx = v.x;
+        float nextx = nowx - originX;
+        float jindu = Math.Abs(nextx)/totalX;
+        PlayerManager.Instance.Player.SeekTo(jindu);
+    }
+
+    private void UpdateProgressBar()
+    {
+        //缓冲条
+        float buffer = PlayerManager.Instance.Player.GetBufferedPercentage();
+        //播放进度条
+        float play = PlayerManager.Instance.Player.GetCurrentPercentage();
+        
+        Vector3 positionbuffer = new Vector3(totalX / 2 - buffer * totalX / 2, bufferd.transform.position.y, bufferd.transform.position.z);
+        bufferd.transform.position = positionbuffer;
+        bufferd.localScale = new Vector3(buffer * totalX, bufferd.localScale.y, bufferd.localScale.z);
+        
+        Vector3 positionplay = new Vector3(totalX / 2 - play * totalX / 2, played.transform.position.y, played.transform.position.z);
+        played.transform.position = positionplay;
+        played.localScale = new Vector3(play * totalX, played.localScale.y, played.localScale.z);
+    }
+}

@@ -1,0 +1,7 @@
+public class StopButton : UIButton
+{
+	public override void Response()
+	{
+		PlayerManager.Instance.Player.Stop();
+	}
+}

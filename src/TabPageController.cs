@@ -1,0 +1,6 @@
+using UnityEngine;
+using MyJsonClasses;
+
+public class TabPageController : MonoBehaviour
+{
+}
