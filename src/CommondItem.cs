@@ -8,8 +8,22 @@ public class CommondItem : MonoBase
 
     [SerializeField]
     Text mContent;
+    CmdItem mData;
+
+    void Start()
+    {
+        cachegameobject.GetComponent<VRBtnSelect>().OnSelected += () =>
+        {
+            if (itemClickCallBack != null)
+            {
+                itemClickCallBack(mData);
+            }
+        };
+    }
+
     public void SetData(CmdItem data)
     {
+        mData = data;
         mContent.text = data.descripe;
     }
 }

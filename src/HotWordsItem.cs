@@ -7,6 +7,18 @@ public class HotWordsItem : MonoBase
 
     [SerializeField]
     Text mContent;
+
+    void Start()
+    {
+        cachegameobject.GetComponent<VRBtnSelect>().OnSelected += () =>
+        {
+            if (itemClickCallBack != null)
+            {
+                itemClickCallBack(mContent.text);
+            }
+        };
+    }
+
     public void SetData(string content)
     {
         mContent.text = content;

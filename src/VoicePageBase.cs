@@ -162,7 +162,7 @@ public class VoicePageBase : MonoBehaviour
         StopAllCoroutines();
         if (onExitCallBack != null)
         {
-            onExitCallBack(false);
+            onExitCallBack(isforce);
         }
         GameObject go = gameObject;
         Destroy(go);

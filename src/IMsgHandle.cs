@@ -1,0 +1,7 @@
+/*
+ * A receiver of MsgManager messages.
+ */
+public interface IMsgHandle
+{
+    void HandleMessage(MsgID id, Bundle bundle);
+}
