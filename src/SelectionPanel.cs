@@ -11,6 +11,7 @@ public class SelectionPanel : VRPanel
 
     List<SelectionItem> mItemList = new List<SelectionItem>();
     GameObject mCurItem;
+    ItemClickCallBack mClickCallBack;
 
     public Color normalButtonColor = new Color(118, 158, 236, 255);
     public Color selectedButtonColor = new Color(0, 138, 255, 255);
@@ -23,7 +24,7 @@ public class SelectionPanel : VRPanel
     public void Setup(int count)
     {
         Debuger.Log("[SelectionPanel.Setup] : setup the SelectionPanel and count is " + count);
-        mItemList.Clear();
+        Clear();
         GameObject prefab = (GameObject)Resources.Load("VideoScene/SelectionItem");
         if (prefab == null)
         {
@@ -40,6 +41,7 @@ public class SelectionPanel : VRPanel
             rect.anchoredPosition3D = new Vector3(1, 1, 0);
             item.name = "SelectionItem_"+i;
             script.SetData(i.ToString(), i-1);
+            script.itemClick = mClickCallBack;
             mItemList.Add(script);
         }
 
@@ -65,6 +67,7 @@ public class SelectionPanel : VRPanel
 
     public void SetClickCallBack(ItemClickCallBack callback)
     {
+        mClickCallBack = callback;
         for (int i = 0; i < mItemList.Count; i++)
         {
             mItemList[i].itemClick = (ItemClickCallBack)callback;
@@ -88,7 +91,7 @@ public class SelectionPanel : VRPanel
     {
         foreach (var item in mItemList)
         {
-            Destroy(item);
+            Destroy(item.gameObject);
         }
         mItemList.Clear();
     }

@@ -103,7 +103,7 @@ public class PlayerScene
 
         GameObject selection = Node("SelectionPanel", canvas.transform, 0, 3);
         selection.AddComponent<RectTransform>();
-        s.Selection = selection.AddComponent<SelectionPanel>();
+        s.Selection = selection.AddComponent<SelectionPanel>().Set("ShowOnStart", false);
         GameObject change = Node("ScreenChangePanel", canvas.transform, 0, 4);
         change.AddComponent<RectTransform>();
         s.LayoutButtons = new VRSelect[Layouts.Length];
@@ -118,6 +118,7 @@ public class PlayerScene
         s.ScreenChange = change.AddComponent<ScreenChangePanel>();
         s.ScreenChange.Set("mButtonList", list).Set("mNormalColor", Color.white).Set("mSelectColor", Color.blue);
 
+        change.SetActive(false);
         s.RePlayePanel = Node("RePlayePanel", canvas.transform, 0, 0, -1);
         s.RePlayButton = Select("RePlayButton", s.RePlayePanel.transform, 0, 0);
         s.LoadingImg = Node("LoadingImg", canvas.transform);
