@@ -115,6 +115,7 @@ public class MainUIController : MonoBehaviour, IMsgHandle
                 mTabContainerController.gameObject.SetActive(false);
                 mTabMainPageController.gameObject.SetActive(false);
                 mTabImagePageController.gameObject.SetActive(false);
+                ShowMsg("当前网络不可用");
             }
         }
         else
