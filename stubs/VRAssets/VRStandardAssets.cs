@@ -79,22 +79,67 @@ namespace VRStandardAssets.Utils
     }
 
     /// <summary>
+    /// What the ring and the bar share: a fill over a duration of game time that ends in Filled().
+    /// </summary>
+    public abstract class GazeFill : MonoBehaviour
+    {
+        /// <summary>How full it is, 0..1.</summary>
+        public float FillAmount { get; private set; }
+
+        private Coroutine mFilling;
+
+        protected abstract float Duration { get; }
+
+        protected abstract void Filled();
+
+        protected void StartFill()
+        {
+            StopFill();
+            mFilling = StartCoroutine(Fill());
+        }
+
+        protected void StopFill()
+        {
+            if (mFilling != null)
+            {
+                StopCoroutine(mFilling);
+                mFilling = null;
+            }
+            FillAmount = 0f;
+        }
+
+        private IEnumerator Fill()
+        {
+            float elapsed = 0f;
+            while (elapsed < Duration - 1e-4f)
+            {
+                yield return null;
+                elapsed += Time.deltaTime;
+                FillAmount = Math.Min(elapsed / Duration, 1f);
+            }
+            FillAmount = 1f;
+            mFilling = null;
+            Filled();
+        }
+    }
+
+    /// <summary>
     /// The ring that fills while the user gazes at a button; raises OnSelectionComplete when full.
     /// </summary>
-    public class SelectionRadial : MonoBehaviour
+    public class SelectionRadial : GazeFill
     {
         public event Action OnSelectionComplete;
 
         /// <summary>Seconds of game time the ring takes to fill.</summary>
         public float m_SelectionDuration = 1f;
 
-        /// <summary>How full the ring is, 0..1.</summary>
-        public float FillAmount { get; private set; }
-
         /// <summary>Whether the ring is shown.</summary>
         public bool IsShown { get; private set; }
 
-        private Coroutine mFilling;
+        protected override float Duration
+        {
+            get { return m_SelectionDuration; }
+        }
 
         public void Show()
         {
@@ -109,37 +154,22 @@ namespace VRStandardAssets.Utils
         /// <summary>Starts filling from empty.</summary>
         public void HandleDown()
         {
-            ResetSelection();
-            mFilling = StartCoroutine(Fill());
+            StartFill();
         }
 
         /// <summary>Stops filling and empties the ring.</summary>
         public void HandleUp()
         {
-            ResetSelection();
+            StopFill();
         }
 
         public void ResetSelection()
         {
-            if (mFilling != null)
-            {
-                StopCoroutine(mFilling);
-                mFilling = null;
-            }
-            FillAmount = 0f;
+            StopFill();
         }
 
-        private IEnumerator Fill()
+        protected override void Filled()
         {
-            float elapsed = 0f;
-            while (elapsed < m_SelectionDuration - 1e-4f)
-            {
-                yield return null;
-                elapsed += Time.deltaTime;
-                FillAmount = Math.Min(elapsed / m_SelectionDuration, 1f);
-            }
-            FillAmount = 1f;
-            mFilling = null;
             if (OnSelectionComplete != null)
             {
                 OnSelectionComplete();
@@ -151,64 +181,36 @@ namespace VRStandardAssets.Utils
     /// A bar that fills while the VRInteractiveItem on its object is gazed at; raises OnBarFilled when full.
     /// </summary>
     [RequireComponent(typeof(VRInteractiveItem))]
-    public class SelectionSlider : MonoBehaviour
+    public class SelectionSlider : GazeFill
     {
         public event Action OnBarFilled;
 
         /// <summary>Seconds of game time the bar takes to fill.</summary>
         public float m_Duration = 1f;
 
-        /// <summary>How full the bar is, 0..1.</summary>
-        public float FillAmount { get; private set; }
-
         private VRInteractiveItem mItem;
-        private Coroutine mFilling;
+
+        protected override float Duration
+        {
+            get { return m_Duration; }
+        }
 
         private void OnEnable()
         {
             mItem = GetComponent<VRInteractiveItem>();
-            if (mItem == null)
-            {
-                mItem = gameObject.AddComponent<VRInteractiveItem>();
-            }
-            mItem.OnOver += HandleOver;
-            mItem.OnOut += HandleOut;
+            mItem.OnOver += StartFill;
+            mItem.OnOut += StopFill;
         }
 
         private void OnDisable()
         {
-            mItem.OnOver -= HandleOver;
-            mItem.OnOut -= HandleOut;
-            HandleOut();
+            mItem.OnOver -= StartFill;
+            mItem.OnOut -= StopFill;
+            StopFill();
         }
 
-        private void HandleOver()
+        protected override void Filled()
         {
-            HandleOut();
-            mFilling = StartCoroutine(Fill());
-        }
-
-        private void HandleOut()
-        {
-            if (mFilling != null)
-            {
-                StopCoroutine(mFilling);
-                mFilling = null;
-            }
-            FillAmount = 0f;
-        }
-
-        private IEnumerator Fill()
-        {
-            float elapsed = 0f;
-            while (elapsed < m_Duration - 1e-4f)
-            {
-                yield return null;
-                elapsed += Time.deltaTime;
-                FillAmount = Math.Min(elapsed / m_Duration, 1f);
-            }
-            FillAmount = 1f;
-            mFilling = null;
             if (OnBarFilled != null)
             {
                 OnBarFilled();
