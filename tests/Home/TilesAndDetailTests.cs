@@ -151,6 +151,7 @@ public class TilesAndDetailTests
 
         Open(1, 0);
         Assert.NotSame(tex, Thumb(Tile(1, 0)));
+        Assert.Same(HomeScene.DefaultImage, Thumb(Tile(1, 5)));
         Assert.True(tex != null);
         Gaze(Button(Tile(1, 0), "PlayBtn"));
         World.Run(1f);
@@ -166,7 +167,7 @@ public class TilesAndDetailTests
         Open(1, 1);
         World.Host.loadImage("TabImageItem00", "OnLoadImage", "http://media.example/img/m02.jpg", "", false);
         World.Run(0.2f);
-        Assert.Null(Thumb(Tile(0, 0)));
+        Assert.Same(HomeScene.DefaultImage, Thumb(Tile(0, 0)));
     }
 
     [Theory]

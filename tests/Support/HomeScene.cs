@@ -115,6 +115,20 @@ public class HomeScene
         return page;
     }
 
+    /// <summary>The tiles' default image, as the prefab would hold it.</summary>
+    public static Texture2D DefaultImage
+    {
+        get
+        {
+            if (defaultImage == null)
+            {
+                defaultImage = new Texture2D(4, 4);
+            }
+            return defaultImage;
+        }
+    }
+    static Texture2D defaultImage;
+
     /// <summary>A video tile: thumbnail, title, episode tag, info and play buttons.</summary>
     public static TabImageController Tile(GameObject tile)
     {
@@ -134,7 +148,9 @@ public class HomeScene
         TabImageController controller = tile.AddComponent<TabImageController>();
         controller.mText = Label("Title", tile.transform);
         controller.Set("mInfoBtn", info).Set("mPlayBtn", play).Set("mBackBtn", back)
-            .Set("mRawImage", Node("Image", tile.transform).AddComponent<RawImage>());
+            .Set("mRawImage", Node("Image", tile.transform).AddComponent<RawImage>())
+            .Set("mDefaultTexture", DefaultImage);
+        controller.GetComponentInChildren<RawImage>(true).texture = DefaultImage;
         return controller;
     }
 
