@@ -225,6 +225,26 @@ public class PlayerTests
     }
 
     [Fact]
+    public void Job17_ASetTheHostLoadsDuringPlaybackGetsOnlyItsOwnRespondingEpisodes()
+    {
+        World.Start(RuntimePlatform.IPhonePlayer);
+        PlayerScene p = Play("欢乐周末");
+        string videos = string.Join(",", new[] { 1, 2, 3 }.Select(i => "{\"video\":{\"id\":\"s02e0" + i
+            + "\",\"videoUrl\":\"http://media.example/s02e0" + i + ".m3u8\",\"videoTitle\":\"e" + i + "\",\"vRFormat\":\"r3DLR\"}}"));
+        World.Host.SendIOSEvent("loadVideo", "{\"feedType\":2,\"videoID\":\"s02\",\"videoItem\":[" + videos + "],\"defaultPlayVideoIndex\":0}");
+        World.Run(2f);
+        SelectionItem[] items = p.Selection.GetComponentsInChildren<SelectionItem>(true);
+        Assert.Equal(new[] { "1", "2", "3" }, items.Select(i => i.transform.Find("Label").GetComponent<Text>().text));
+        World.Gaze(p.SelectionButton);
+        World.LookAway();
+        Build.Layout(p.Selection.transform);
+        World.Gaze(items[1]);
+        World.LookAway();
+        World.Run(2f);
+        Assert.StartsWith("http://media.example/s02e02.m3u8", Source());
+    }
+
+    [Fact]
     public void Job17_NextAndPreviousSwitchEpisodes()
     {
         World.Start();

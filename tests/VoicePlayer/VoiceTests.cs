@@ -221,6 +221,20 @@ public class VoiceTests
     }
 
     [Fact]
+    public void Job14_ARecogniserTimeoutAfterTheExitButtonShowsNoPage()
+    {
+        World.Start();
+        HomeScene home = World.OpenHome();
+        Listen(home, false);
+        World.Gaze(Page(home, "VoiceOpratePage").Find("ExitBtn"), 1.1f);
+        World.LookAway();
+        Assert.Null(Page(home, "VoiceOpratePage"));
+        World.Host.RecogniserError("-107");
+        World.Run(0.5f);
+        Assert.Equal(0, home.VoiceSearchRoot.childCount);
+    }
+
+    [Fact]
     public void Job14_TheCommandPageClosesAfterTenSeconds()
     {
         World.Start();
