@@ -71,10 +71,6 @@ namespace UnityEngine
             }
         }
 
-        public void Apply()
-        {
-        }
-
         public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps)
         {
             Texture2D src = ActiveSource;
@@ -326,51 +322,26 @@ namespace UnityEngine
         public Material()
         {
         }
-
-        public Material(Material source)
-        {
-            name = source.name;
-            color = source.color;
-            mainTexture = source.mainTexture;
-            mainTextureOffset = source.mainTextureOffset;
-            mainTextureScale = source.mainTextureScale;
-        }
     }
 
     public class Renderer : Component
     {
-        Material mSharedMaterial;
-        bool mInstanced;
+        Material mMaterial;
 
         public bool enabled { get; set; } = true;
 
-        public Material sharedMaterial
-        {
-            get { return mSharedMaterial; }
-            set
-            {
-                mSharedMaterial = value;
-                mInstanced = false;
-            }
-        }
-
-        // This renderer's own copy of its material, made on first use.
+        // This renderer's own material, made on first use.
         public Material material
         {
             get
             {
-                if (!mInstanced || mSharedMaterial is null)
+                if (mMaterial is null)
                 {
-                    mSharedMaterial = mSharedMaterial is null ? new Material() : new Material(mSharedMaterial);
-                    mInstanced = true;
+                    mMaterial = new Material();
                 }
-                return mSharedMaterial;
+                return mMaterial;
             }
-            set
-            {
-                mSharedMaterial = value;
-                mInstanced = true;
-            }
+            set { mMaterial = value; }
         }
     }
 
