@@ -18,7 +18,7 @@ public class HomeScene
     public VRBtnSelect UpBtn, DownBtn, VoiceBtn, SearchBtn, DialogCancelBtn, ResetBtn, ExitBtn;
     public VRBtnSelect TabPreBtn, TabNextBtn;
 
-    /// <summary>Registers the prefabs of the home screen and the voice pages.</summary>
+    /// <summary>Registers the prefabs of the home screen and the voice pages, and the popup both scenes use.</summary>
     public static void RegisterPrefabs()
     {
         Prefab("MovieUI/InfoPage/InfoPageNormal", root =>

@@ -40,7 +40,6 @@ public class PlayerScene
             root.AddComponent<MeshRenderer>();
             root.AddComponent<VolumeUIForIOS>();
         });
-        Prefab("Common/CommonAllert", root => root.AddComponent<CommonAllert>().Set("mContent", Label("Content", root.transform)));
     }
 
     public static PlayerScene Create()
