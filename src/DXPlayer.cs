@@ -158,7 +158,7 @@ public class DXPlayer : VideoPlayerBase
         dxplayer.Call("setDataSource", uri);
     }
 
-    public void Prepare()
+    public override void Prepare()
     {
         if (dxplayer != null)
         {

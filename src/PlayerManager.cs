@@ -261,7 +261,7 @@ public class PlayerManager : MonoBehaviour
             if ( CurrentVideoIndex == 0 )
             {
                 mUIManager.PrevButton.Enable = false;
-                mUIManager.NextButton.Enable = true;
+                mUIManager.NextButton.Enable = mVideoListCount > 1;
             }
             else if ( CurrentVideoIndex == mVideoListCount - 1 )
             {
@@ -496,7 +496,7 @@ public class PlayerManager : MonoBehaviour
         if (CurrentVideoIndex == 0)
         {
             mUIManager.PrevButton.Enable = false;
-            mUIManager.NextButton.Enable = true;
+            mUIManager.NextButton.Enable = mVideoListCount > 1;
         }
         else if (CurrentVideoIndex == mVideoListCount - 1)
         {
@@ -655,7 +655,7 @@ public class PlayerManager : MonoBehaviour
         }
 
         var log = new MyJsonClasses.LogData(MyJsonClasses.CachePlayerData.EventLabel, videotype,
-            CurrentVideo.ToString(), (long)((Time.time - sceneStartTime) * 1000));
+            CurrentVideo.id, (long)((Time.time - sceneStartTime) * 1000));
 
         Debuger.LogFormat(log.ToString());
         InterFaceFactory.Device.LogEvent(log);

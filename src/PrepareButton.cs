@@ -2,5 +2,6 @@ public class PrepareButton : UIButton
 {
 	public override void Response()
 	{
+		PlayerManager.Instance.Player.Prepare();
 	}
 }

@@ -16,6 +16,7 @@ public class TabImagePageController : MonoBehaviour
 
 
 	private int mCurrentImageContainer = 1;
+	private int mLoadingImageContainer = 1;
 	public int PreImageContainer
 	{
 		get
@@ -198,6 +199,7 @@ public class TabImagePageController : MonoBehaviour
 
 	void LoadPageData(int containerIndex)
 	{
+		mLoadingImageContainer = containerIndex;
         StartCoroutine(LoadPageDataCoroutine(containerIndex));
 	}
 
@@ -225,12 +227,13 @@ public class TabImagePageController : MonoBehaviour
         int itemCount = mVideoItemList.Count - itemOffset;
         if (itemCount < mTabImageNum)
         {
-            for (int i = 0; i < itemCount; i++)
+            for (int i = 0; i < Math.Min(itemCount, mTabImageNum); i++)
             {
                 mTabImageVec[containerIndex, i].SetFeedItem((JFeedItem)mVideoItemList[itemOffset + i]);
                 mTabImageVec[containerIndex, i].gameObject.GetComponent<CanvasGroup>().alpha = 1f;
                 mTabImageVec[containerIndex, i].SwitchBtnAvailable(true);
                 yield return new WaitForEndOfFrame();
+                itemCount = mVideoItemList.Count - itemOffset;
             }
 
             for (int i = itemCount; i < mTabImageNum; i++)
@@ -267,10 +270,11 @@ public class TabImagePageController : MonoBehaviour
         for (int i = 0; i < mTabImageNum; i++)
         {
 			if (itemOffset + i < mVideoItemList.Count
-				&& mTabImageVec[mCurrentImageContainer, i].gameObject.GetComponent<CanvasGroup>().alpha == 0f)
+				&& mTabImageVec[mLoadingImageContainer, i].gameObject.GetComponent<CanvasGroup>().alpha == 0f)
 			{
-				mTabImageVec[mCurrentImageContainer, i].SetFeedItem((JFeedItem)mVideoItemList[itemOffset + i]);
-				mTabImageVec[mCurrentImageContainer, i].gameObject.GetComponent<CanvasGroup>().alpha = 1f;
+				mTabImageVec[mLoadingImageContainer, i].SetFeedItem((JFeedItem)mVideoItemList[itemOffset + i]);
+				mTabImageVec[mLoadingImageContainer, i].gameObject.GetComponent<CanvasGroup>().alpha = 1f;
+				mTabImageVec[mLoadingImageContainer, i].SwitchBtnAvailable(true);
 			}
         }
 	}

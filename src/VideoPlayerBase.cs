@@ -21,6 +21,7 @@ public abstract class VideoPlayerBase : MonoBehaviour
 
     public abstract void Init();
     public abstract void Load(string uri);
+    public abstract void Prepare();
     public abstract void Play();
     public abstract void Pause();
     public abstract void Stop();

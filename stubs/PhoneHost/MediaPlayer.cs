@@ -48,7 +48,8 @@ public partial class PhoneHost
         public string Source { get; private set; }
         public IntPtr Surface { get; private set; }
         public float Volume { get; private set; } = 1f;
-        public long Position { get; private set; }
+        public long Position { get { return (long)positionMs; } private set { positionMs = value; } }
+        double positionMs;
         public long Duration { get; private set; }
 
         internal MediaPlayer(PhoneHost host)
@@ -220,7 +221,7 @@ public partial class PhoneHost
                     Fail();
                     return;
                 }
-                Position += (long)Math.Round(deltaTime * 1000.0);
+                positionMs += deltaTime * 1000.0;
                 if (Duration > 0 && Position >= Duration)
                 {
                     Position = Duration;

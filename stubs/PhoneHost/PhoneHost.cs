@@ -54,6 +54,7 @@ public partial class PhoneHost
     public string ThumbFolder { get { return Path.Combine(Root, "thumbs"); } }
     public int MediaVolume = 8;
     public bool PlayOnMobileNet;
+    public int AnswerFrames = 1; // frames an HTTP answer takes to reach the scripts (a slow network takes more)
     public readonly List<string> Calls = new List<string>();
     public readonly List<HistoryEntry> History = new List<HistoryEntry>(); // most recently updated last
     public MediaPlayer Player { get; private set; }
@@ -207,7 +208,7 @@ public partial class PhoneHost
     {
         Note(nameof(httpRequest), objectName, callbackName, requestJson);
         JObject request = JObject.Parse(requestJson);
-        Post(objectName, callbackName, Json(Answer(request)), (string)request["tag"]);
+        Post(objectName, callbackName, Json(Answer(request)), (string)request["tag"], AnswerFrames);
     }
 
     public void cancelHttpRequest(string tag)

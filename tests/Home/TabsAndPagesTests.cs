@@ -98,8 +98,11 @@ public class TabsAndPagesTests
         Assert.Null(EngineHost.LastException);
     }
 
-    [Fact]
-    public void Job07_CategoryPagesTurnSixTilesAtATimeAndFetchMoreByOffset()
+    // The next page's items arrive while its tiles are filled (a frame later) or once they are, as the page slides (8 frames).
+    [Theory]
+    [InlineData(1)]
+    [InlineData(8)]
+    public void Job07_CategoryPagesTurnSixTilesAtATimeAndFetchMoreByOffset(int answerFrames)
     {
         World.Start();
         HomeScene home = World.OpenHome();
@@ -107,8 +110,10 @@ public class TabsAndPagesTests
         Assert.Equal(new[] { "星际远航", "星际迷途", "星际救援", "星际快递员", "月球背面", "时间裂缝" }, Shown(1));
         Assert.False(home.DownBtn.GetComponent<Collider>().enabled);
 
+        World.Host.AnswerFrames = answerFrames;
         Gaze(home.UpBtn);
-        Assert.Equal(new[] { "机械之心", "深空信号", "火星农场", "量子迷城" }, Shown(2).Take(4));
+        Assert.Equal(new[] { "机械之心", "深空信号", "火星农场", "量子迷城", "银河边境", "未来档案" }, Shown(2));
+        Assert.All(Enumerable.Range(0, 6), j => Assert.True(Button(Tile(2, j), "PlayBtn").GetComponent<VRBtnSelect>().enabled));
         Assert.Contains(World.Host.Calls, c => c.Contains("\"pageCategory\":\"movie_scifi\",\"offset\":\"10\""));
         Gaze(home.UpBtn);
         Assert.Equal(new[] { "失重花园", "星际尘埃" }, Shown(0));

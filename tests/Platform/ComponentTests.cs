@@ -73,7 +73,7 @@ public class ComponentTests
     [Theory]
     [InlineData(typeof(PlayButton), "Started")]
     [InlineData(typeof(StopButton), "Stopped")]
-    [InlineData(typeof(PrepareButton), "Paused")]
+    [InlineData(typeof(PrepareButton), "Started")] // prepared again, the player plays it
     [InlineData(typeof(Change3DPanoSourceButton), "box_pana3d")]
     [InlineData(typeof(ChangeNormalPanoScreenButton), "pano")]
     [InlineData(typeof(ChangeTBScreenButton), "movie")]

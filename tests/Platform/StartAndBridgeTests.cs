@@ -97,7 +97,7 @@ public class StartAndBridgeTests
         World.Run(0.1f);
         Transform popup = GameObject.Find("UIRoot/MoveWithCammera").transform.GetChild(0);
         Assert.Equal("当前网络不可用", popup.GetComponentInChildren<UnityEngine.UI.Text>().text);
-        Assert.False(World.Player.PlayButton.Enable);
+        Assert.False(World.Player.PlayButton.enabled);
         Assert.Null(EngineHost.LastException);
     }
 

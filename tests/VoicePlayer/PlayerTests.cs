@@ -23,6 +23,8 @@ public class PlayerTests
         Assert.Equal("Started", World.Host.Player.State);
         Assert.StartsWith("http://media.example/" + id + ".m3u8?token=", Source());
         Assert.Equal(!live, p.Slider.gameObject.activeSelf);
+        HomeUser.ExitPlayer();
+        Assert.Contains(World.Host.Calls, c => c.StartsWith("onLogEvent(") && c.Contains(", " + id + ", "));
         Assert.Null(EngineHost.LastException);
     }
 
@@ -48,7 +50,7 @@ public class PlayerTests
         Assert.Equal(new Vector2(rx, 0), right.material.mainTextureOffset);
     }
 
-    // History: a position resumes there; int.MaxValue (finished) starts from 0.
+    // History: a position resumes there; int.MaxValue (finished) starts from 0. Then it plays on at game speed.
     [Theory]
     [InlineData(600000, 600000)]
     [InlineData(int.MaxValue, 0)]
@@ -58,6 +60,9 @@ public class PlayerTests
         World.Host.History.Add(new PhoneHost.HistoryEntry { VideoId = "m01", Position = saved, Duration = 5400000 });
         Play("星际远航");
         Assert.InRange(World.Host.Player.Position, start, start + 5000);
+        long at = World.Host.Player.Position;
+        World.Run(2f);
+        Assert.InRange(World.Host.Player.Position - at, 1990, 2010);
     }
 
     [Fact]
@@ -204,8 +209,8 @@ public class PlayerTests
         Assert.Equal(Constant.MoviePlaySceneName, SceneManager.GetActiveScene().name);
     }
 
-    // Fails today: UIManager.Start hands the click callback to the selection items before
-    // PlayerManager.Start has made them (SelectionPanel.SetClickCallBack finds none).
+    // UIManager.Start hands the click callback over before PlayerManager.Start has made the items;
+    // SelectionPanel.Setup gives it to them.
     [Fact]
     public void Job17_GazingAnEpisodeNumberPlaysThatEpisode()
     {
@@ -259,6 +264,27 @@ public class PlayerTests
         World.Run(2f);
         Assert.StartsWith("http://media.example/s01e01.m3u8", Source());
         Assert.Equal("Started", World.Host.Player.State);
+    }
+
+    // A set of one episode: neither previous nor next, also once it has completed and starts again; exit goes home.
+    [Fact]
+    public void Job17_ASetOfOneEpisodeHasNoPreviousOrNextAndExitsHome()
+    {
+        World.Start(RuntimePlatform.IPhonePlayer);
+        World.Host.History.Add(new PhoneHost.HistoryEntry { VideoId = "s02e01", Position = 2395000, Duration = 2400000 });
+        World.OpenHome();
+        World.Host.SendIOSEvent("loadVideo", "{\"feedType\":2,\"videoID\":\"s02\",\"videoItem\":[{\"video\":{\"id\":\"s02e01\","
+            + "\"videoUrl\":\"http://media.example/s02e01.m3u8\",\"videoTitle\":\"e1\",\"vRFormat\":\"r3DLR\"}}],\"defaultPlayVideoIndex\":0}");
+        World.Run(3f);
+        PlayerScene p = World.Player;
+        Assert.False(p.NextButton.GetComponent<SphereCollider>().enabled);
+        World.Run(10f);
+        Assert.Equal(int.MaxValue, World.Host.History.Single(h => h.VideoId == "s02e01").Position);
+        Assert.False(p.PrevButton.GetComponent<SphereCollider>().enabled);
+        Assert.False(p.NextButton.GetComponent<SphereCollider>().enabled);
+        HomeUser.ExitPlayer();
+        Assert.Equal(Constant.MovieChooseSceneName, SceneManager.GetActiveScene().name);
+        Assert.Null(EngineHost.LastException);
     }
 
     // The set starts at the episode last watched; after it completes the next plays, the first after the last.
