@@ -229,14 +229,20 @@ public class PlayerTests
         Assert.Equal("欢乐周末 第3集", p.UI.MovieTitle.text);
     }
 
+    /// <summary>The iOS host loads set s02 with its first episodes, from the first.</summary>
+    static void HostLoadsSet(int episodes)
+    {
+        string videos = string.Join(",", Enumerable.Range(1, episodes).Select(i => "{\"video\":{\"id\":\"s02e0" + i
+            + "\",\"videoUrl\":\"http://media.example/s02e0" + i + ".m3u8\",\"videoTitle\":\"e" + i + "\",\"vRFormat\":\"r3DLR\"}}"));
+        World.Host.SendIOSEvent("loadVideo", "{\"feedType\":2,\"videoID\":\"s02\",\"videoItem\":[" + videos + "],\"defaultPlayVideoIndex\":0}");
+    }
+
     [Fact]
     public void Job17_ASetTheHostLoadsDuringPlaybackGetsOnlyItsOwnRespondingEpisodes()
     {
         World.Start(RuntimePlatform.IPhonePlayer);
         PlayerScene p = Play("欢乐周末");
-        string videos = string.Join(",", new[] { 1, 2, 3 }.Select(i => "{\"video\":{\"id\":\"s02e0" + i
-            + "\",\"videoUrl\":\"http://media.example/s02e0" + i + ".m3u8\",\"videoTitle\":\"e" + i + "\",\"vRFormat\":\"r3DLR\"}}"));
-        World.Host.SendIOSEvent("loadVideo", "{\"feedType\":2,\"videoID\":\"s02\",\"videoItem\":[" + videos + "],\"defaultPlayVideoIndex\":0}");
+        HostLoadsSet(3);
         World.Run(2f);
         SelectionItem[] items = p.Selection.GetComponentsInChildren<SelectionItem>(true);
         Assert.Equal(new[] { "1", "2", "3" }, items.Select(i => i.transform.Find("Label").GetComponent<Text>().text));
@@ -273,8 +279,7 @@ public class PlayerTests
         World.Start(RuntimePlatform.IPhonePlayer);
         World.Host.History.Add(new PhoneHost.HistoryEntry { VideoId = "s02e01", Position = 2395000, Duration = 2400000 });
         World.OpenHome();
-        World.Host.SendIOSEvent("loadVideo", "{\"feedType\":2,\"videoID\":\"s02\",\"videoItem\":[{\"video\":{\"id\":\"s02e01\","
-            + "\"videoUrl\":\"http://media.example/s02e01.m3u8\",\"videoTitle\":\"e1\",\"vRFormat\":\"r3DLR\"}}],\"defaultPlayVideoIndex\":0}");
+        HostLoadsSet(1);
         World.Run(3f);
         PlayerScene p = World.Player;
         Assert.False(p.NextButton.GetComponent<SphereCollider>().enabled);
