@@ -125,7 +125,7 @@ public class ControlPanelController : MonoBehaviour
             mUIManager.MovieTitle.gameObject.SetActive(false);
             mUIManager.MovieTitleUGUI.gameObject.SetActive(true);
             Transform objTransform = mUIManager.UICanvasController.cachetransform;
-            objTransform.localPosition = new Vector3(objTransform.position.x, objTransform.position.y - 16, objTransform.position.z);
+            objTransform.position = new Vector3(objTransform.position.x, objTransform.position.y - 16, objTransform.position.z);
 
             enterAngle = panoEnterAngle;
             showAllAngle = panoShowAllAngle;

@@ -81,6 +81,7 @@ public class Crosshair : MonoBehaviour
 					UIButton uibutton = hexTransform.GetComponent<UIButton>();
 					if (uibuttonIn == uibutton)
 					{
+						GetComponent<Renderer>().enabled = true;
 						return;
 					}
 					if (uibuttonIn != null)

@@ -72,7 +72,7 @@ public class LinkText : MonoBehaviour
         {
             if (i == maxItemNum)
             {
-                return linkData[maxItemNum];
+                return linkData[maxItemNum - 1];
             }
             else
             {

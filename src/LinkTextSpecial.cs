@@ -23,6 +23,10 @@ public class LinkTextSpecial : MonoBehaviour
         _totalLines = totallines;
         _maxWordsPerLine = maxwordsperline;
         mContent = gameObject.GetComponent<Text>();
+        foreach (LinkTextItem item in GetComponentsInChildren<LinkTextItem>())
+        {
+            Destroy(item.gameObject);
+        }
         if (string.IsNullOrEmpty(linktext) || (content + linktext).Length>maxwordsperline*totallines )
         {
             mContent.text = content;

@@ -51,6 +51,7 @@ public class MainUIController : MonoBehaviour, IMsgHandle
     private int mSecondOrderTabSelected = -1;
 
     private IEnumerator mQuitCoroutine = null;
+    private IEnumerator mMsgCoroutine = null;
     private bool mIsDialogShowing = false;
     private bool isInit = false;
 
@@ -142,14 +143,8 @@ public class MainUIController : MonoBehaviour, IMsgHandle
         mResetBtn.OnSelected += ResetPosition;
         mExitBtn.OnSelected += QuitApplication;
         mDialogCancelBtn.OnButtonOver += CancelQuitCoroutine;
-        mVoiceBtn.OnSelected += delegate ()
-        {
-            VoiceSearchManager.Instance.StartRecoginize(VoiceSearchManager.RecoginizeType.Oprate, VoiceSearchRoot);
-        };
-        mSearchBtn.OnSelected += delegate ()
-        {
-            VoiceSearchManager.Instance.StartRecoginize(VoiceSearchManager.RecoginizeType.Search, VoiceSearchRoot);
-        };
+        mVoiceBtn.OnSelected += StartOprateRecoginize;
+        mSearchBtn.OnSelected += StartSearchRecoginize;
 
         if(!Singleton<CacheVoiceSearchData>.Instance.IsOpen)
         {
@@ -166,6 +161,18 @@ public class MainUIController : MonoBehaviour, IMsgHandle
         mResetBtn.OnSelected -= ResetPosition;
         mExitBtn.OnSelected -= QuitApplication;
         mDialogCancelBtn.OnButtonOver -= CancelQuitCoroutine;
+        mVoiceBtn.OnSelected -= StartOprateRecoginize;
+        mSearchBtn.OnSelected -= StartSearchRecoginize;
+    }
+
+    private void StartOprateRecoginize()
+    {
+        VoiceSearchManager.Instance.StartRecoginize(VoiceSearchManager.RecoginizeType.Oprate, VoiceSearchRoot);
+    }
+
+    private void StartSearchRecoginize()
+    {
+        VoiceSearchManager.Instance.StartRecoginize(VoiceSearchManager.RecoginizeType.Search, VoiceSearchRoot);
     }
 
     /// <summary>
@@ -538,7 +545,12 @@ public class MainUIController : MonoBehaviour, IMsgHandle
         Debuger.Log("Unity showinfoMSG : " + data);
         if (mMsgContainer != null)
         {
-            StartCoroutine(ShowInfoCoroutine(data));
+            if (mMsgCoroutine != null)
+            {
+                StopCoroutine(mMsgCoroutine);
+            }
+            mMsgCoroutine = ShowInfoCoroutine(data);
+            StartCoroutine(mMsgCoroutine);
         }
         else
         {

@@ -94,7 +94,10 @@ public class PlayerManager : MonoBehaviour
         Player.OnInitializeFinish += delegate ()
         {
             Debuger.Log( "***OnInitializeFinish***" );
-            CheckUrlValid( CurrentVideo );
+            if ( CurrentVideo != null )
+            {
+                CheckUrlValid( CurrentVideo );
+            }
         };
 
         Player.OnSetSource += delegate ()
@@ -407,6 +410,7 @@ public class PlayerManager : MonoBehaviour
         if ( CurrentVideo == null )
         {
             Debuger.Log("Unity PlayerManager ReLoadCacheVideo(type) currentVideo is null");
+            return;
         }
         else if ( CurrentVideo.vRFormat == null )
         {
@@ -586,7 +590,10 @@ public class PlayerManager : MonoBehaviour
         if (isPause)
         {
             RecordCurVideoHistory();
-            Player.Pause();
+            if ( Player != null )
+            {
+                Player.Pause();
+            }
             Bundle bundle = new Bundle();
             bundle.SetValue<bool>( "state", false );
             Singleton<MsgManager>.Instance.SendMsg( MsgID.SwitchPlayState, bundle );

@@ -13,8 +13,8 @@ public class SelectionPanel : VRPanel
     GameObject mCurItem;
     ItemClickCallBack mClickCallBack;
 
-    public Color normalButtonColor = new Color(118, 158, 236, 255);
-    public Color selectedButtonColor = new Color(0, 138, 255, 255);
+    public Color normalButtonColor = new Color(118 / 255f, 158 / 255f, 236 / 255f, 1f);
+    public Color selectedButtonColor = new Color(0, 138 / 255f, 255 / 255f, 1f);
 
     void Start()
     {

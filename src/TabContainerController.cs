@@ -84,6 +84,20 @@ public class TabContainerController : MonoBehaviour, IMsgHandle
     public void UpdateTab()
     {
         mCategoryList = InstanceCache.DataCenter.HomeCache.CategoryList;
+        if (mTabVec1 != null)
+        {
+            foreach (TabController tab in mTabVec1)
+            {
+                Destroy(tab.gameObject);
+            }
+        }
+        if (mTabVec2 != null)
+        {
+            foreach (TabController tab in mTabVec2)
+            {
+                Destroy(tab.gameObject);
+            }
+        }
         mFirstOrderTabNum = mCategoryList.categoryList.Length;
         mSecondOrderTabNum = MAXSECONDTAB;
         secondOrderTabOffset = 0;

@@ -69,7 +69,10 @@ public class TabController : MonoBehaviour
     {
         mIsSelect = isSelect;
         mBtnSelect.SetSelected(isSelect);
-        InterFaceFactory.Device.LogEvent(new MyJsonClasses.LogData("u3d_open_category", mText.text, string.Empty, 0L));
+        if (isSelect)
+        {
+            InterFaceFactory.Device.LogEvent(new MyJsonClasses.LogData("u3d_open_category", mText.text, string.Empty, 0L));
+        }
     }
 
     /// <summary>

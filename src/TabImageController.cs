@@ -78,6 +78,11 @@ public class TabImageController : TextureItemBase
         mPlayBtn.OnButtonOut -= OnHandleBtnOut;
 		mBackBtn.OnButtonOver -= OnHandleOver;
 		mBackBtn.OnButtonOut -= OnHandleOut;
+        if (isScrolling)
+        {
+            isScrolling = false;
+            SetText(mVideoTitle);
+        }
     }
 
     public void SetFeedItem(JFeedItem feedItem)

@@ -24,6 +24,7 @@ public class VRSelect : MonoBehaviour
     {
         get { return enable; }
         set {
+            enable = value;
             enabled = value;
             Image image = GetComponent<Image>();
             if (image != null)
@@ -51,7 +52,10 @@ public class VRSelect : MonoBehaviour
     {
         m_GazeOver = false;
         handled = false;
-        m_SelectionRadial = GameObject.Find(Constant.CameraName).GetComponent<SelectionRadial>();
+        if (GameObject.Find(Constant.CameraName) != null)
+        {
+            m_SelectionRadial = GameObject.Find(Constant.CameraName).GetComponent<SelectionRadial>();
+        }
         if (m_SelectionRadial == null)
         {
             Debuger.Log("MenuSelected: sectionRadial is null");
@@ -59,7 +63,8 @@ public class VRSelect : MonoBehaviour
         m_InteractiveItem = GetComponent<VRInteractiveItem>();
         m_InteractiveItem.OnOver += HandleOver;
         m_InteractiveItem.OnOut += HandleOut;
-        m_SelectionRadial.OnSelectionComplete += HandleSelectionComplete;
+        if (m_SelectionRadial != null)
+            m_SelectionRadial.OnSelectionComplete += HandleSelectionComplete;
     }
 
 
@@ -67,7 +72,8 @@ public class VRSelect : MonoBehaviour
     {
         m_InteractiveItem.OnOver -= HandleOver;
         m_InteractiveItem.OnOut -= HandleOut;
-        m_SelectionRadial.OnSelectionComplete -= HandleSelectionComplete;
+        if (m_SelectionRadial != null)
+            m_SelectionRadial.OnSelectionComplete -= HandleSelectionComplete;
     }
 
     private void HandleOver()

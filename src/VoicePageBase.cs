@@ -30,6 +30,7 @@ public class VoicePageBase : MonoBehaviour
 
     private VoiceState state;
     private bool isOnAnim;
+    private IEnumerator mParaseCoroutine;
 
 
     void Awake()
@@ -101,8 +102,12 @@ public class VoicePageBase : MonoBehaviour
         mTop.gameObject.SetActive(true);
         mTop.text = result;
         ChangeVoiceState(VoiceState.Success);
-        StopCoroutine(StartParaseResult());
-        StartCoroutine(StartParaseResult());
+        if (mParaseCoroutine != null)
+        {
+            StopCoroutine(mParaseCoroutine);
+        }
+        mParaseCoroutine = StartParaseResult();
+        StartCoroutine(mParaseCoroutine);
     }
 
     public void ParaseError(string errorcode)

@@ -30,6 +30,20 @@ public class TabsAndPagesTests
         Assert.Null(EngineHost.LastException);
     }
 
+    // Categories the host sends again replace the tabs; none are added twice.
+    [Fact]
+    public void Job05_CategoriesSentAgainReplaceTheTabs()
+    {
+        World.Start();
+        HomeScene home = World.OpenHome();
+        World.Host.httpRequest("DataLoader", "OnTabJsonData", "{\"request\":\"/category/list\",\"tag\":\"category\"}");
+        World.Run(0.5f);
+        Assert.Equal(new[] { "首页", "电影", "剧集", "综艺", "直播", "全景", "离线" }, Tabs(home.Tabs.mFirstOrderTabContainer));
+        Open(1);
+        Assert.Equal(9, Tabs(home.Tabs.mSecondOrderTabContainer).Count);
+        Assert.Null(EngineHost.LastException);
+    }
+
     [Fact]
     public void Job05_WithNoNetworkOnlyTheOfflineTabOpens()
     {

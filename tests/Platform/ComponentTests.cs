@@ -357,6 +357,7 @@ public class ComponentTests
         Assert.Equal(1, selected);
     }
 
+    // Nine words fit the box; past the three shown ones the last shown is given, not the hidden fourth.
     [Theory]
     [InlineData(-1.2f, "星际")]
     [InlineData(0f, "科幻")]
@@ -369,13 +370,30 @@ public class ComponentTests
         btn.transform.position = new Vector3(0, 0, 5);
         btn.GetComponent<BoxCollider>().size = new Vector3(3, 0.5f, 0.1f);
         LinkText link = btn.gameObject.AddComponent<LinkText>().Set("mContent", Label("Text", btn.transform));
-        link.SetData(new[] { "星际", "科幻", "演唱会" }, 7);
+        link.SetData(new[] { "星际", "科幻", "演唱会", "侦探" }, 9);
         string clicked = null;
         link.clickLinkTextCallBack = text => clicked = text;
         LookAtPoint(new Vector3(x, 0, 5));
         World.Run(1.5f);
         Assert.Equal(word, clicked);
         Assert.Equal("星际、科幻、演唱会", ((Text)Build.Get(link, "mContent")).text);
+    }
+
+    // With no selection radial on the eye, or no eye at all, a player button still sets up and is disabled without a fault.
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)]
+    public void APlayerButtonSetsUpWithoutASelectionRadial(bool eye)
+    {
+        World.Start();
+        if (eye)
+        {
+            CameraRig();
+            UnityEngine.Object.DestroyImmediate(GameObject.Find(Constant.CameraName).GetComponent<SelectionRadial>());
+        }
+        VRSelect button = Select("Button", null, 0, 0);
+        button.gameObject.SetActive(false);
+        Assert.Null(EngineHost.LastException);
     }
 
     [Fact]

@@ -246,6 +246,7 @@ public class PlayerTests
         World.Run(2f);
         SelectionItem[] items = p.Selection.GetComponentsInChildren<SelectionItem>(true);
         Assert.Equal(new[] { "1", "2", "3" }, items.Select(i => i.transform.Find("Label").GetComponent<Text>().text));
+        Assert.Equal(3, p.Selection.transform.childCount);
         World.Gaze(p.SelectionButton);
         World.LookAway();
         Build.Layout(p.Selection.transform);

@@ -92,6 +92,22 @@ public class VoiceTests
         Assert.Null(EngineHost.LastException);
     }
 
+    // The heading given new text keeps only the new link's click areas.
+    [Fact]
+    public void Job13_AHeadingSetAgainOffersOnlyItsNewLink()
+    {
+        World.Start();
+        HomeScene home = World.OpenHome();
+        Listen(home, true);
+        Say("星际，星光");
+        LinkTextSpecial heading = home.VoiceSearchRoot.GetComponentInChildren<LinkTextSpecial>();
+        heading.SetData("搜索：星际　　　或者您要搜索的是　", "月球", 68, 5.3f, 34, 2);
+        World.Run(0.1f);
+        World.Gaze(heading.GetComponentInChildren<LinkTextItem>());
+        World.LookAway();
+        Assert.Equal(new[] { "月球背面" }, Shown(home.VoiceSearchRoot.GetComponentInChildren<SearchResultPage>()));
+    }
+
     // NormalizeElement: a "搜索" prefix goes, commas split link words, at most three of them.
     [Theory]
     [InlineData(false, "搜索星际", "星际", 0)]
