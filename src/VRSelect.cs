@@ -52,9 +52,10 @@ public class VRSelect : MonoBehaviour
     {
         m_GazeOver = false;
         handled = false;
-        if (GameObject.Find(Constant.CameraName) != null)
+        GameObject cameraObj = GameObject.Find(Constant.CameraName);
+        if (cameraObj != null)
         {
-            m_SelectionRadial = GameObject.Find(Constant.CameraName).GetComponent<SelectionRadial>();
+            m_SelectionRadial = cameraObj.GetComponent<SelectionRadial>();
         }
         if (m_SelectionRadial == null)
         {
