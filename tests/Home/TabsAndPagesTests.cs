@@ -8,7 +8,7 @@ using static HomeUser;
 public class TabsAndPagesTests
 {
     [Fact]
-    public void Job05_TabsLoadHomeFirstAndATabWithSecondaryCategoriesShowsNineAtATime()
+    public void TabsLoadHomeFirstAndATabWithSecondaryCategoriesShowsNineAtATime()
     {
         World.Start();
         HomeScene home = World.OpenHome();
@@ -32,7 +32,7 @@ public class TabsAndPagesTests
 
     // Categories the host sends again replace the tabs; none are added twice.
     [Fact]
-    public void Job05_CategoriesSentAgainReplaceTheTabs()
+    public void CategoriesSentAgainReplaceTheTabs()
     {
         World.Start();
         HomeScene home = World.OpenHome();
@@ -45,7 +45,7 @@ public class TabsAndPagesTests
     }
 
     [Fact]
-    public void Job05_WithNoNetworkOnlyTheOfflineTabOpens()
+    public void WithNoNetworkOnlyTheOfflineTabOpens()
     {
         World.Start();
         HomeScene home = World.OpenHome();
@@ -64,7 +64,7 @@ public class TabsAndPagesTests
     }
 
     [Fact]
-    public void Job05_SayingOpenWithATitleOpensThatTab()
+    public void SayingOpenWithATitleOpensThatTab()
     {
         World.Start();
         HomeScene home = World.OpenHome();
@@ -97,7 +97,7 @@ public class TabsAndPagesTests
     }
 
     [Fact]
-    public void Job06_HomePageShowsSixFeaturedTilesAndAFailedAnswerSaysSo()
+    public void HomePageShowsSixFeaturedTilesAndAFailedAnswerSaysSo()
     {
         World.Start();
         HomeScene home = World.OpenHome();
@@ -116,7 +116,7 @@ public class TabsAndPagesTests
     [Theory]
     [InlineData(1)]
     [InlineData(8)]
-    public void Job07_CategoryPagesTurnSixTilesAtATimeAndFetchMoreByOffset(int answerFrames)
+    public void CategoryPagesTurnSixTilesAtATimeAndFetchMoreByOffset(int answerFrames)
     {
         World.Start();
         HomeScene home = World.OpenHome();
@@ -158,7 +158,7 @@ public class TabsAndPagesTests
     [Theory]
     [InlineData(0, "getLocalVideoList")]
     [InlineData(1, "getDownloadVideoList")]
-    public void Job07_OfflineListsLoadOnceFromTheHostFolders(int tab, string call)
+    public void OfflineListsLoadOnceFromTheHostFolders(int tab, string call)
     {
         World.Start();
         HomeScene home = World.OpenHome();
@@ -178,7 +178,7 @@ public class TabsAndPagesTests
     }
 
     [Fact]
-    public void Job07_HistoryListShowsWhatWasPlayed()
+    public void HistoryListShowsWhatWasPlayed()
     {
         World.Start();
         HomeScene home = World.OpenHome();

@@ -21,7 +21,7 @@ public class TilesAndDetailTests
     }
 
     [Fact]
-    public void Job08_TileShowsTitleThumbnailEpisodeTagAndScrollsALongTitleWhileGazed()
+    public void TileShowsTitleThumbnailEpisodeTagAndScrollsALongTitleWhileGazed()
     {
         World.Start();
         World.OpenHome();
@@ -41,7 +41,7 @@ public class TilesAndDetailTests
     }
 
     [Fact]
-    public void Job08_InfoOpensTheDetailPageAndPlayFetchesASetsEpisodesFirst()
+    public void InfoOpensTheDetailPageAndPlayFetchesASetsEpisodesFirst()
     {
         World.Start();
         World.OpenHome();
@@ -57,7 +57,7 @@ public class TilesAndDetailTests
     }
 
     [Fact]
-    public void Job09_SeriesPageFetchesItsEpisodesPagesThemAndPlaysTheChosenOne()
+    public void SeriesPageFetchesItsEpisodesPagesThemAndPlaysTheChosenOne()
     {
         World.Start();
         World.OpenHome();
@@ -99,7 +99,7 @@ public class TilesAndDetailTests
     }
 
     [Fact]
-    public void Job09_AFailedEpisodeFetchClosesThePage()
+    public void AFailedEpisodeFetchClosesThePage()
     {
         World.Start();
         World.OpenHome();
@@ -139,7 +139,7 @@ public class TilesAndDetailTests
     }
 
     [Fact]
-    public void Job10_ATileShowsItsThumbnailSharedWithOtherTilesAndFreedWhenNoneShowsIt()
+    public void ATileShowsItsThumbnailSharedWithOtherTilesAndFreedWhenNoneShowsIt()
     {
         World.Start();
         World.OpenHome();
@@ -173,7 +173,7 @@ public class TilesAndDetailTests
     [Theory]
     [InlineData("exit")]
     [InlineData("reset")]
-    public void Job11_ComingBackFromAVideoRestoresTheHomeScreenWithoutAskingTheHost(string way)
+    public void ComingBackFromAVideoRestoresTheHomeScreenWithoutAskingTheHost(string way)
     {
         World.Start();
         HomeScene home = World.OpenHome();
@@ -203,7 +203,7 @@ public class TilesAndDetailTests
     }
 
     [Fact]
-    public void Job12_QuitCountsDownFiveSecondsThenQuitsTheDevice()
+    public void QuitCountsDownFiveSecondsThenQuitsTheDevice()
     {
         World.Start();
         HomeScene home = World.OpenHome();
@@ -219,7 +219,7 @@ public class TilesAndDetailTests
     }
 
     [Fact]
-    public void Job12_GazingCancelStopsTheQuit()
+    public void GazingCancelStopsTheQuit()
     {
         World.Start();
         HomeScene home = World.OpenHome();
@@ -231,7 +231,7 @@ public class TilesAndDetailTests
     }
 
     [Fact]
-    public void Job12_ResetRecentresTheHeadYaw()
+    public void ResetRecentresTheHeadYaw()
     {
         World.Start();
         HomeScene home = World.OpenHome();
@@ -244,7 +244,7 @@ public class TilesAndDetailTests
     }
 
     [Fact]
-    public void Job12_AMessageShowsForThreeSeconds()
+    public void AMessageShowsForThreeSeconds()
     {
         World.Start();
         World.OpenHome();

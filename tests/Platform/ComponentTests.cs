@@ -51,7 +51,7 @@ public class ComponentTests
     }
 
     [Fact]
-    public void Job21_CrosshairFollowsTheHeadAndAButtonStaredAtHalfASecondResponds()
+    public void CrosshairFollowsTheHeadAndAButtonStaredAtHalfASecondResponds()
     {
         StartAndBridgeTests.Play("m01", 0.5f);
         Crosshair crosshair = MakeCrosshair();
@@ -77,7 +77,7 @@ public class ComponentTests
     [InlineData(typeof(Change3DPanoSourceButton), "box_pana3d")]
     [InlineData(typeof(ChangeNormalPanoScreenButton), "pano")]
     [InlineData(typeof(ChangeTBScreenButton), "movie")]
-    public void Job21_EachCrosshairButtonDoesItsOwnThing(Type type, string expected)
+    public void EachCrosshairButtonDoesItsOwnThing(Type type, string expected)
     {
         StartAndBridgeTests.Play("m01", 0.5f);
         World.Host.Player.pause();
@@ -91,7 +91,7 @@ public class ComponentTests
     }
 
     [Fact]
-    public void Job21_ProgressBarSeeksWhereItWasHitAndShowsIt()
+    public void ProgressBarSeeksWhereItWasHitAndShowsIt()
     {
         StartAndBridgeTests.Play("m01", 0.5f);
         MakeCrosshair();
@@ -112,7 +112,7 @@ public class ComponentTests
     [InlineData(1, Crosshair.CrosshairMode.Dynamic, 1f, 1f)]
     [InlineData(2, Crosshair.CrosshairMode.DynamicObjects, 1f, 0f)]
     [InlineData(3, Crosshair.CrosshairMode.FixedDepth, 0f, 0f)]
-    public void Job21_ShoulderButtonCyclesTheCrosshairMode(int presses, Crosshair.CrosshairMode mode, float red, float green)
+    public void ShoulderButtonCyclesTheCrosshairMode(int presses, Crosshair.CrosshairMode mode, float red, float green)
     {
         World.Start();
         CameraRig();
@@ -131,7 +131,7 @@ public class ComponentTests
     [Theory]
     [InlineData(false)]
     [InlineData(true)]
-    public void Job22_CameraSwitchTurnsOnTheSdkRigAndOffGoogleVr(bool util)
+    public void CameraSwitchTurnsOnTheSdkRigAndOffGoogleVr(bool util)
     {
         World.Start();
         GameObject rig = CameraRig();
@@ -163,7 +163,7 @@ public class ComponentTests
     [Theory]
     [InlineData("", "High")]
     [InlineData("SlowPhone", "Low")]
-    public void Job22_SceneQualityFollowsTheDeviceBlacklist(string model, string level)
+    public void SceneQualityFollowsTheDeviceBlacklist(string model, string level)
     {
         World.Start();
         MITEMEXModeParms.DeviceModel = model;
@@ -182,7 +182,7 @@ public class ComponentTests
     }
 
     [Fact]
-    public void Job23_UiFollowsTheCameraPositionAndYawOnly()
+    public void UiFollowsTheCameraPositionAndYawOnly()
     {
         World.Start();
         CameraRig().transform.position = new Vector3(1, 2, 3);
@@ -194,7 +194,7 @@ public class ComponentTests
     }
 
     [Fact]
-    public void Job23_WorldTurnsSlowlyTowardsTheHead()
+    public void WorldTurnsSlowlyTowardsTheHead()
     {
         World.Start();
         CameraRig();
@@ -207,7 +207,7 @@ public class ComponentTests
     }
 
     [Fact]
-    public void Job23_ResetButtonsFadeInAndComeInFrontAsTheHeadLooksUp()
+    public void ResetButtonsFadeInAndComeInFrontAsTheHeadLooksUp()
     {
         World.Start();
         CameraRig();
@@ -228,7 +228,7 @@ public class ComponentTests
     }
 
     [Fact]
-    public void Job23_RotateUtilSpinsFiveHundredDegreesASecond()
+    public void RotateUtilSpinsFiveHundredDegreesASecond()
     {
         World.Start();
         Transform spinner = Node("Loading", null).AddComponent<RotateUtil>().transform;
@@ -237,7 +237,7 @@ public class ComponentTests
     }
 
     [Fact]
-    public void Job24_LightTakesTheScreensAverageColourEverySecond()
+    public void LightTakesTheScreensAverageColourEverySecond()
     {
         World.Start();
         Texture2D frame = new Texture2D(600, 600);
@@ -272,7 +272,7 @@ public class ComponentTests
     }
 
     [Fact]
-    public void Job24_BackgroundGridQuitAndLaunchRunFromTheirStart()
+    public void BackgroundGridQuitAndLaunchRunFromTheirStart()
     {
         World.Start();
         GameObject bg = Node("Background", null);
@@ -304,7 +304,7 @@ public class ComponentTests
     }
 
     [Fact]
-    public void Job25_QuitDialogShowsAndCancelHidesIt()
+    public void QuitDialogShowsAndCancelHidesIt()
     {
         World.Start();
         HomeScene home = World.OpenHome();
@@ -316,7 +316,7 @@ public class ComponentTests
     }
 
     [Fact]
-    public void Job25_VoiceErrorPageLeavesAfterTwoSeconds()
+    public void VoiceErrorPageLeavesAfterTwoSeconds()
     {
         World.Start();
         GameObject page = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("VoicePage/NullResultPage"));
@@ -327,7 +327,7 @@ public class ComponentTests
     }
 
     [Fact]
-    public void Job25_ImageButtonShowsOneImageOfTwo()
+    public void ImageButtonShowsOneImageOfTwo()
     {
         World.Start();
         GameObject on = Node("On", null), off = Node("Off", null);
@@ -338,7 +338,7 @@ public class ComponentTests
     }
 
     [Fact]
-    public void Job25_GazedSceneButtonRaisesItsSelection()
+    public void GazedSceneButtonRaisesItsSelection()
     {
         World.Start();
         CameraRig();
@@ -362,7 +362,7 @@ public class ComponentTests
     [InlineData(-1.2f, "星际")]
     [InlineData(0f, "科幻")]
     [InlineData(1.2f, "演唱会")]
-    public void Job25_LinkTextGivesTheWordThatWasGazed(float x, string word)
+    public void LinkTextGivesTheWordThatWasGazed(float x, string word)
     {
         World.Start();
         CameraRig();
@@ -397,7 +397,7 @@ public class ComponentTests
     }
 
     [Fact]
-    public void Job25_TweenDemosMoveTheirCubesBackAndForth()
+    public void TweenDemosMoveTheirCubesBackAndForth()
     {
         World.Start();
         Transform a = Node("CubeA", null).transform, b = Node("CubeB", null, 5).transform, t = Node("Target", null).transform;

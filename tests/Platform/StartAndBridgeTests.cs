@@ -45,7 +45,7 @@ public class StartAndBridgeTests
     }
 
     [Fact]
-    public void Job01_AfterItsWaitTheStartEndsTheSplashAndOpensTheHomeScene()
+    public void AfterItsWaitTheStartEndsTheSplashAndOpensTheHomeScene()
     {
         World.Start();
         Boot("{\"scene\":\"MovieUI_DX\"}", 0.5f);
@@ -61,7 +61,7 @@ public class StartAndBridgeTests
     [InlineData(RuntimePlatform.Android, Video)]
     [InlineData(RuntimePlatform.IPhonePlayer, Video)]
     [InlineData(RuntimePlatform.LinuxPlayer, Home)] // the desktop reads StreamingAssets/getDefaultSceneInfo.json, which names home
-    public void Job01_InfoNamingAVideoOpensThePlayerAtOncePerPlatform(RuntimePlatform platform, string expected)
+    public void InfoNamingAVideoOpensThePlayerAtOncePerPlatform(RuntimePlatform platform, string expected)
     {
         World.Start(platform);
         Boot(VideoInfo("m01"));
@@ -81,7 +81,7 @@ public class StartAndBridgeTests
     [InlineData("")]
     [InlineData("{\"scene\":\"Nowhere\"}")]
     [InlineData("{}")]
-    public void Job01_EmptyOrUnknownSceneInfoFallsBackToHome(string info)
+    public void EmptyOrUnknownSceneInfoFallsBackToHome(string info)
     {
         World.Start();
         Boot(info);
@@ -90,7 +90,7 @@ public class StartAndBridgeTests
     }
 
     [Fact]
-    public void Job02_HostNetChangeIsBroadcastToTheScreen()
+    public void HostNetChangeIsBroadcastToTheScreen()
     {
         Play("m01", 1f);
         World.Host.SendAndroidEvent("net_Change", "NETWORK_UNAVAILABLE");
@@ -102,7 +102,7 @@ public class StartAndBridgeTests
     }
 
     [Fact]
-    public void Job02_HostNetChangeReachesTheHomeScreenToo()
+    public void HostNetChangeReachesTheHomeScreenToo()
     {
         World.Start();
         HomeScene home = World.OpenHome();
@@ -113,7 +113,7 @@ public class StartAndBridgeTests
     }
 
     [Fact]
-    public void Job02_HostShowMsgPopsUpUnderTheCameraForThreeSeconds()
+    public void HostShowMsgPopsUpUnderTheCameraForThreeSeconds()
     {
         Play("m01", 0.5f);
         World.Host.SendAndroidEvent("show_msg", "下载完成");
@@ -125,7 +125,7 @@ public class StartAndBridgeTests
     }
 
     [Fact]
-    public void Job02_HostResetGoesHome()
+    public void HostResetGoesHome()
     {
         Play("m01", 0.5f);
         World.Host.SendAndroidEvent("reset", "");
@@ -134,7 +134,7 @@ public class StartAndBridgeTests
     }
 
     [Fact]
-    public void Job02_HostExitSavesThePlaceThenFinishes()
+    public void HostExitSavesThePlaceThenFinishes()
     {
         Play("m01", 3f);
         World.Host.SendAndroidEvent("exit", "");
@@ -145,7 +145,7 @@ public class StartAndBridgeTests
     }
 
     [Fact]
-    public void Job02_EveryDeviceRequestOfAPlaybackReachesTheHost()
+    public void EveryDeviceRequestOfAPlaybackReachesTheHost()
     {
         World.Start();
         World.Host.History.Add(new PhoneHost.HistoryEntry { VideoId = "m02", Position = 60000, Duration = 6000000 });
@@ -161,7 +161,7 @@ public class StartAndBridgeTests
     }
 
     [Fact]
-    public void Job02_NoNetworkAtStartGivesTheNoNetworkNotice()
+    public void NoNetworkAtStartGivesTheNoNetworkNotice()
     {
         World.Start();
         Application.internetReachability = NetworkReachability.NotReachable;
@@ -175,7 +175,7 @@ public class StartAndBridgeTests
     [InlineData(NetworkReachability.ReachableViaCarrierDataNetwork, true, true)]
     [InlineData(NetworkReachability.ReachableViaCarrierDataNetwork, false, false)]
     [InlineData(NetworkReachability.NotReachable, true, false)]
-    public void Job02_ReplayAfterANetworkErrorDependsOnReachability(NetworkReachability net, bool mobileAllowed, bool replays)
+    public void ReplayAfterANetworkErrorDependsOnReachability(NetworkReachability net, bool mobileAllowed, bool replays)
     {
         Play("m01", 1f);
         Application.internetReachability = NetworkReachability.NotReachable;
@@ -188,7 +188,7 @@ public class StartAndBridgeTests
     }
 
     [Fact]
-    public void Job03_IOSHostEventsLoadScenesVideosVolumeAndExit()
+    public void IOSHostEventsLoadScenesVideosVolumeAndExit()
     {
         World.Start(RuntimePlatform.IPhonePlayer);
         Boot("{\"scene\":\"MovieUI_DX\"}");
@@ -219,7 +219,7 @@ public class StartAndBridgeTests
     [InlineData("{\"sceneName\":\"VideoScene\"}", Video)]
     [InlineData("{\"sceneName\":\"Elsewhere\"}", Home)]
     [InlineData("{\"sceneName\":\"MovieUI_DX\"}", Home)]
-    public void Job03_IOSLoadSceneOnlyLoadsAKnownOtherScene(string data, string expected)
+    public void IOSLoadSceneOnlyLoadsAKnownOtherScene(string data, string expected)
     {
         World.Start(RuntimePlatform.IPhonePlayer);
         Boot("{\"scene\":\"MovieUI_DX\"}");
@@ -229,7 +229,7 @@ public class StartAndBridgeTests
     }
 
     [Fact]
-    public void Job04_DesktopReadsItsSceneInfoFileKeepsVolumeAndRecentresThroughGvr()
+    public void DesktopReadsItsSceneInfoFileKeepsVolumeAndRecentresThroughGvr()
     {
         World.Start(RuntimePlatform.LinuxPlayer);
         Boot(VideoInfo("m01"));
@@ -249,7 +249,7 @@ public class StartAndBridgeTests
     [Theory]
     [InlineData(RuntimePlatform.Android, "updateHistoryProgress(m01, null, ")]
     [InlineData(RuntimePlatform.IPhonePlayer, "updatePlayedTime(")]
-    public void Job19_PauseSavesThePositionAndTheNextStartResumesThere(RuntimePlatform platform, string call)
+    public void PauseSavesThePositionAndTheNextStartResumesThere(RuntimePlatform platform, string call)
     {
         Play("m01", 3f, platform);
         EngineHost.Pause(true);
@@ -265,7 +265,7 @@ public class StartAndBridgeTests
     }
 
     [Fact]
-    public void Job19_ExitSavesTheWatchedPosition()
+    public void ExitSavesTheWatchedPosition()
     {
         Play("m01", 2f);
         World.Gaze(World.Player.ExitButton, 2f);
@@ -277,7 +277,7 @@ public class StartAndBridgeTests
     }
 
     [Fact]
-    public void Job19_ACompletedVideoIsSavedFinishedAndReadBackFromTheStart()
+    public void ACompletedVideoIsSavedFinishedAndReadBackFromTheStart()
     {
         World.Start();
         World.Host.History.Add(new PhoneHost.HistoryEntry { VideoId = "m01", Position = 5400000 - 2000, Duration = 5400000 });
@@ -294,7 +294,7 @@ public class StartAndBridgeTests
     }
 
     [Fact]
-    public void Job19_ExitBeforeThePlayerKnowsItsPositionSavesNothing()
+    public void ExitBeforeThePlayerKnowsItsPositionSavesNothing()
     {
         World.Start();
         Boot(VideoInfo("m01"), 1.3f);
@@ -306,7 +306,7 @@ public class StartAndBridgeTests
     }
 
     [Fact]
-    public void Job19_SwitchingEpisodeSavesTheOneLeft()
+    public void SwitchingEpisodeSavesTheOneLeft()
     {
         World.Start();
         Boot(SetInfo(0, 0), 6f);
@@ -319,7 +319,7 @@ public class StartAndBridgeTests
     [InlineData(RuntimePlatform.IPhonePlayer, 15, true, 15)]
     [InlineData(RuntimePlatform.IPhonePlayer, 0, false, 0)]
     [InlineData(RuntimePlatform.Android, 14, true, 15)]
-    public void Job20_VolumeStaysWithinTheHostsLimitsAndIOSShowsItsPopupForASecond(RuntimePlatform platform, int start, bool up, int expected)
+    public void VolumeStaysWithinTheHostsLimitsAndIOSShowsItsPopupForASecond(RuntimePlatform platform, int start, bool up, int expected)
     {
         Play("m01", 0.5f, platform);
         World.Host.MediaVolume = start;

@@ -14,7 +14,7 @@ public class PlayerTests
     [InlineData("欢乐周末", "s01e01", false)]
     [InlineData("星际舰队", "t01e01", false)]
     [InlineData("足球联赛直播", "l01", true)]
-    public void Job15_EachKindOfItemIsCheckedParsedAndPlayed(string title, string id, bool live)
+    public void EachKindOfItemIsCheckedParsedAndPlayed(string title, string id, bool live)
     {
         World.Start();
         PlayerScene p = Play(title);
@@ -36,7 +36,7 @@ public class PlayerTests
     [InlineData("星际迷途", false, 0.5f, 1f, 0f, 0f, 0.5f)]
     [InlineData("星际救援", false, 1f, 0.5f, 0f, 0.5f, 0f)]
     [InlineData("星际快递员", false, 1f, 1f, 0f, 0f, 0f)]
-    public void Job15_TheVideoFormatChoosesTheScreenAndEachEyesHalf(string title, bool pano, float sx, float sy, float lx, float ly, float rx)
+    public void TheVideoFormatChoosesTheScreenAndEachEyesHalf(string title, bool pano, float sx, float sy, float lx, float ly, float rx)
     {
         World.Start();
         PlayerScene p = Play(title);
@@ -54,7 +54,7 @@ public class PlayerTests
     [Theory]
     [InlineData(600000, 600000)]
     [InlineData(int.MaxValue, 0)]
-    public void Job15_PlaybackResumesFromHistory(int saved, int start)
+    public void PlaybackResumesFromHistory(int saved, int start)
     {
         World.Start();
         World.Host.History.Add(new PhoneHost.HistoryEntry { VideoId = "m01", Position = saved, Duration = 5400000 });
@@ -66,7 +66,7 @@ public class PlayerTests
     }
 
     [Fact]
-    public void Job16_GazingPlayPausesAndGazingAgainResumes()
+    public void GazingPlayPausesAndGazingAgainResumes()
     {
         World.Start();
         PlayerScene p = Play("星际快递员");
@@ -82,7 +82,7 @@ public class PlayerTests
     }
 
     [Fact]
-    public void Job16_GazingTheSliderSeeksToTheHitFractionAndShowsTheTimes()
+    public void GazingTheSliderSeeksToTheHitFractionAndShowsTheTimes()
     {
         World.Start();
         PlayerScene p = Play("星际快递员");
@@ -98,7 +98,7 @@ public class PlayerTests
     [Theory]
     [InlineData(true)]
     [InlineData(false)]
-    public void Job16_TheVolumeChangesWhileItsButtonIsGazed(bool up)
+    public void TheVolumeChangesWhileItsButtonIsGazed(bool up)
     {
         World.Start();
         PlayerScene p = Play("星际快递员");
@@ -110,7 +110,7 @@ public class PlayerTests
     }
 
     [Fact]
-    public void Job16_LockKeepsThePanelHiddenUntilUnlocked()
+    public void LockKeepsThePanelHiddenUntilUnlocked()
     {
         World.Start();
         PlayerScene p = Play("星际快递员");
@@ -129,7 +129,7 @@ public class PlayerTests
     }
 
     [Fact]
-    public void Job16_ThePanelShowsAsTheHeadTiltsDown()
+    public void ThePanelShowsAsTheHeadTiltsDown()
     {
         World.Start();
         PlayerScene p = Play("星际快递员");
@@ -143,7 +143,7 @@ public class PlayerTests
     }
 
     [Fact]
-    public void Job16_ResetRecentresTheView()
+    public void ResetRecentresTheView()
     {
         World.Start();
         PlayerScene p = Play("星际快递员");
@@ -152,7 +152,7 @@ public class PlayerTests
     }
 
     [Fact]
-    public void Job16_ANetworkErrorOffersReplayWhichPlaysAgain()
+    public void ANetworkErrorOffersReplayWhichPlaysAgain()
     {
         World.Start();
         PlayerScene p = Play("星际快递员");
@@ -169,7 +169,7 @@ public class PlayerTests
     }
 
     [Fact]
-    public void Job16_AnErrorOfALocalVideoOffersNoReplay()
+    public void AnErrorOfALocalVideoOffersNoReplay()
     {
         World.Start();
         string path;
@@ -181,7 +181,7 @@ public class PlayerTests
     }
 
     [Fact]
-    public void Job16_ExitSavesHistoryReleasesThePlayerAndGoesHome()
+    public void ExitSavesHistoryReleasesThePlayerAndGoesHome()
     {
         World.Start();
         PlayerScene p = Play("星际快递员");
@@ -196,7 +196,7 @@ public class PlayerTests
     }
 
     [Fact]
-    public void Job16_ExitQuitsTheAppWhenPlayerOnly()
+    public void ExitQuitsTheAppWhenPlayerOnly()
     {
         World.Start();
         World.Host.DefaultSceneInfo = "{\"scene\":\"" + Constant.MoviePlaySceneName + "\",\"feedType\":0,\"videoID\":\"m04\",\"playerOnly\":1,"
@@ -212,7 +212,7 @@ public class PlayerTests
     // UIManager.Start hands the click callback over before PlayerManager.Start has made the items;
     // SelectionPanel.Setup gives it to them.
     [Fact]
-    public void Job17_GazingAnEpisodeNumberPlaysThatEpisode()
+    public void GazingAnEpisodeNumberPlaysThatEpisode()
     {
         World.Start();
         PlayerScene p = Play("欢乐周末");
@@ -238,7 +238,7 @@ public class PlayerTests
     }
 
     [Fact]
-    public void Job17_ASetTheHostLoadsDuringPlaybackGetsOnlyItsOwnRespondingEpisodes()
+    public void ASetTheHostLoadsDuringPlaybackGetsOnlyItsOwnRespondingEpisodes()
     {
         World.Start(RuntimePlatform.IPhonePlayer);
         PlayerScene p = Play("欢乐周末");
@@ -257,7 +257,7 @@ public class PlayerTests
     }
 
     [Fact]
-    public void Job17_NextAndPreviousSwitchEpisodes()
+    public void NextAndPreviousSwitchEpisodes()
     {
         World.Start();
         PlayerScene p = Play("欢乐周末");
@@ -275,7 +275,7 @@ public class PlayerTests
 
     // A set of one episode: neither previous nor next, also once it has completed and starts again; exit goes home.
     [Fact]
-    public void Job17_ASetOfOneEpisodeHasNoPreviousOrNextAndExitsHome()
+    public void ASetOfOneEpisodeHasNoPreviousOrNextAndExitsHome()
     {
         World.Start(RuntimePlatform.IPhonePlayer);
         World.Host.History.Add(new PhoneHost.HistoryEntry { VideoId = "s02e01", Position = 2395000, Duration = 2400000 });
@@ -297,7 +297,7 @@ public class PlayerTests
     [Theory]
     [InlineData("s01e02", "s01e03")]
     [InlineData("s01e06", "s01e01")]
-    public void Job17_AfterAnEpisodeCompletesTheNextPlays(string watched, string next)
+    public void AfterAnEpisodeCompletesTheNextPlays(string watched, string next)
     {
         World.Start();
         World.Host.History.Add(new PhoneHost.HistoryEntry { VideoId = watched, Position = 1790000, Duration = 1800000 });
@@ -310,7 +310,7 @@ public class PlayerTests
     }
 
     [Fact]
-    public void Job18_ALayoutChosenForALocalVideoChangesTheScreenAndReloads()
+    public void ALayoutChosenForALocalVideoChangesTheScreenAndReloads()
     {
         World.Start();
         string path;

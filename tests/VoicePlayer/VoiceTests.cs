@@ -15,7 +15,7 @@ public class VoiceTests
     }
 
     [Fact]
-    public void Job13_SaidWordsAreSearchedAndShownSixAPageWithNextAndPrevious()
+    public void SaidWordsAreSearchedAndShownSixAPageWithNextAndPrevious()
     {
         World.Start();
         HomeScene home = World.OpenHome();
@@ -44,7 +44,7 @@ public class VoiceTests
     [Theory]
     [InlineData(2)]
     [InlineData(6)]
-    public void Job13_HotWordsShowUpToFourInOrderOrFourDistinctOfMore(int count)
+    public void HotWordsShowUpToFourInOrderOrFourDistinctOfMore(int count)
     {
         World.Start();
         HomeScene home = World.OpenHome();
@@ -64,7 +64,7 @@ public class VoiceTests
     }
 
     [Fact]
-    public void Job13_GazingAHotWordSearchesIt()
+    public void GazingAHotWordSearchesIt()
     {
         World.Start();
         HomeScene home = World.OpenHome();
@@ -78,7 +78,7 @@ public class VoiceTests
     }
 
     [Fact]
-    public void Job13_TheSecondOfTwoSaidWordsIsALinkThatSearchesAgain()
+    public void TheSecondOfTwoSaidWordsIsALinkThatSearchesAgain()
     {
         World.Start();
         HomeScene home = World.OpenHome();
@@ -94,7 +94,7 @@ public class VoiceTests
 
     // The heading given new text keeps only the new link's click areas.
     [Fact]
-    public void Job13_AHeadingSetAgainOffersOnlyItsNewLink()
+    public void AHeadingSetAgainOffersOnlyItsNewLink()
     {
         World.Start();
         HomeScene home = World.OpenHome();
@@ -113,7 +113,7 @@ public class VoiceTests
     [InlineData(false, "搜索星际", "星际", 0)]
     [InlineData(true, "星际，", "星际", 0)]
     [InlineData(true, "星际,星光,月球,机械,深空", "搜索：星际　　　或者您要搜索的是　<color=#C6FF9CFF>星光，月球，机械</color>", 3)]
-    public void Job13_TheResultsHeadingStripsSearchAndOffersAtMostThreeLinks(bool search, string said, string heading, int links)
+    public void TheResultsHeadingStripsSearchAndOffersAtMostThreeLinks(bool search, string said, string heading, int links)
     {
         World.Start();
         HomeScene home = World.OpenHome();
@@ -125,7 +125,7 @@ public class VoiceTests
     }
 
     [Fact]
-    public void Job13_ASearchWithoutResultsSaysSo()
+    public void ASearchWithoutResultsSaysSo()
     {
         World.Start();
         HomeScene home = World.OpenHome();
@@ -137,7 +137,7 @@ public class VoiceTests
     }
 
     [Fact]
-    public void Job14_TheCommandPageSuggestsFourCommandsAndPlayPlaysTheFirstHit()
+    public void TheCommandPageSuggestsFourCommandsAndPlayPlaysTheFirstHit()
     {
         World.Start();
         HomeScene home = World.OpenHome();
@@ -158,7 +158,7 @@ public class VoiceTests
     [InlineData("删除", null)]
     [InlineData("清空", null)]
     [InlineData("随便说说", "NullResultPage(Clone)")]
-    public void Job14_SaidCommandsRunAndUnknownWordsShowTheNullResultPage(string said, string page)
+    public void SaidCommandsRunAndUnknownWordsShowTheNullResultPage(string said, string page)
     {
         World.Start();
         HomeScene home = World.OpenHome();
@@ -169,7 +169,7 @@ public class VoiceTests
     }
 
     [Fact]
-    public void Job14_OpenNextAndLastPageAdjustAndQuitByVoice()
+    public void OpenNextAndLastPageAdjustAndQuitByVoice()
     {
         World.Start();
         for (int i = 1; i <= 7; i++)
@@ -200,7 +200,7 @@ public class VoiceTests
     }
 
     [Fact]
-    public void Job14_GazingASuggestedCommandRunsIt()
+    public void GazingASuggestedCommandRunsIt()
     {
         World.Start();
         HomeScene home = World.OpenHome();
@@ -221,7 +221,7 @@ public class VoiceTests
     [InlineData("-107", "NullResultPage(Clone)", null)]
     [InlineData("-103", "VoiceOpratePage(Clone)", "录音初始化失败，请检查录音权限。")]
     [InlineData("-116", "VoiceOpratePage(Clone)", "录音初始化失败，请检查录音权限。")]
-    public void Job14_RecogniserErrorsShowTheirPageOrMessage(string code, string page, string message)
+    public void RecogniserErrorsShowTheirPageOrMessage(string code, string page, string message)
     {
         World.Start();
         HomeScene home = World.OpenHome();
@@ -237,7 +237,7 @@ public class VoiceTests
     }
 
     [Fact]
-    public void Job14_ARecogniserTimeoutAfterTheExitButtonShowsNoPage()
+    public void ARecogniserTimeoutAfterTheExitButtonShowsNoPage()
     {
         World.Start();
         HomeScene home = World.OpenHome();
@@ -251,7 +251,7 @@ public class VoiceTests
     }
 
     [Fact]
-    public void Job14_TheCommandPageClosesAfterTenSeconds()
+    public void TheCommandPageClosesAfterTenSeconds()
     {
         World.Start();
         HomeScene home = World.OpenHome();
