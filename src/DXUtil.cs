@@ -32,7 +32,7 @@ public class DXUtil
             Debuger.LogError("can not find the resource:" + path);
             return null;
         }
-        GameObject go = Object.Instantiate(prefab, parent) as GameObject;
+        GameObject go = Object.Instantiate(prefab, parent);
         Transform t = go.transform;
         t.localPosition = Vector3.zero;
         t.localScale = Vector3.one;

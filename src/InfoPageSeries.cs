@@ -85,7 +85,7 @@ public class InfoPageSeries : InfoPageBase {
 		mItem.gameObject.SetActive(false);
 		for (int i = 0; i < PersitItemNum; ++i)
 		{
-			GameObject go = Instantiate(mItem.gameObject, mItemRoot) as GameObject;
+			GameObject go = Instantiate(mItem.gameObject, mItemRoot);
 			go.SetActive(true);
 			go.name = "SeriesItem" + i;
 			SeriesItem item = go.GetComponent<SeriesItem>();

@@ -70,7 +70,7 @@ public class InfoPageSet : InfoPageBase
 		mItem.gameObject.SetActive(false);
 		for (int i = 0; i < PersitItemNum; ++i)
 		{
-			GameObject go = Instantiate(mItem.gameObject, mItemRoot) as GameObject;
+			GameObject go = Instantiate(mItem.gameObject, mItemRoot);
 			go.SetActive(true);
 			go.name = "SetItem" + i;
 			SetItem item = go.GetComponent<SetItem>();

@@ -305,8 +305,8 @@ public class PlayerManager : MonoBehaviour
 
         Player.Play();
 
-        ( (Image)mUIManager.PlayButton.transform.GetChild( 0 ).GetComponent<Image>() ).enabled = false;
-        ( (Image)mUIManager.PlayButton.transform.GetChild( 1 ).GetComponent<Image>() ).enabled = true;
+        mUIManager.PlayButton.transform.GetChild( 0 ).GetComponent<Image>().enabled = false;
+        mUIManager.PlayButton.transform.GetChild( 1 ).GetComponent<Image>().enabled = true;
         mUIManager.PlayButton.Enable = true;
         VRSelect vs = mUIManager.VideoSlider.gameObject.GetComponent<VRSelect>();
         if ( vs != null )
@@ -335,8 +335,8 @@ public class PlayerManager : MonoBehaviour
             }
         }
 
-        ( (Image)mUIManager.PlayButton.transform.GetChild( 0 ).GetComponent<Image>() ).enabled = true;
-        ( (Image)mUIManager.PlayButton.transform.GetChild( 1 ).GetComponent<Image>() ).enabled = false;
+        mUIManager.PlayButton.transform.GetChild( 0 ).GetComponent<Image>().enabled = true;
+        mUIManager.PlayButton.transform.GetChild( 1 ).GetComponent<Image>().enabled = false;
     }
 
     void PlayerOnSeekComplete()
@@ -386,8 +386,8 @@ public class PlayerManager : MonoBehaviour
                     mIsCompleted = false;
                     Player.Play();
                     ScreenController.SwitchToPlayScreen();
-                    ( (Image)mUIManager.PlayButton.transform.GetChild( 0 ).GetComponent<Image>() ).enabled = false;
-                    ( (Image)mUIManager.PlayButton.transform.GetChild( 1 ).GetComponent<Image>() ).enabled = true;
+                    mUIManager.PlayButton.transform.GetChild( 0 ).GetComponent<Image>().enabled = false;
+                    mUIManager.PlayButton.transform.GetChild( 1 ).GetComponent<Image>().enabled = true;
                     mUIManager.PlayButton.Enable = true;
                     break;
                 case PlayerState.Initialized:

@@ -83,7 +83,7 @@ public class SearchResultPage : MonoBehaviour, IMsgHandle
         {
             for (int j = 0; j < mTabImageNum; j++)
             {
-                GameObject item = Instantiate(mTabImagePrefab, mTabImageContainer[i]) as GameObject;
+                GameObject item = Instantiate(mTabImagePrefab, mTabImageContainer[i]);
                 item.gameObject.SetActive(true);
                 item.name = "VoSTabImageItem" + i.ToString() + j.ToString();
                 Transform itemTransform = item.transform;

@@ -33,8 +33,8 @@ public class SelectionPanel : VRPanel
         }
         for (int i = 1; i <= count; i++)
         {
-            GameObject item = (GameObject)GameObject.Instantiate(prefab);
-            RectTransform rect = (RectTransform)item.GetComponent<RectTransform>();
+            GameObject item = GameObject.Instantiate(prefab);
+            RectTransform rect = item.GetComponent<RectTransform>();
             SelectionItem script = item.GetComponent<SelectionItem>();
             rect.SetParent(this.rectTransform);
             rect.localScale = Vector3.one;
@@ -70,7 +70,7 @@ public class SelectionPanel : VRPanel
         mClickCallBack = callback;
         for (int i = 0; i < mItemList.Count; i++)
         {
-            mItemList[i].itemClick = (ItemClickCallBack)callback;
+            mItemList[i].itemClick = callback;
         }
 
     }

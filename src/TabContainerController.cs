@@ -105,7 +105,7 @@ public class TabContainerController : MonoBehaviour, IMsgHandle
         mFirstOrderTabPrefab.gameObject.SetActive(true);
         for (int i = 0; i < mFirstOrderTabNum; i++)
         {
-            GameObject tabItem = Instantiate(mFirstOrderTabPrefab, mFirstOrderTabContainer) as GameObject;
+            GameObject tabItem = Instantiate(mFirstOrderTabPrefab, mFirstOrderTabContainer);
             tabItem.name = "FirstOrderTabItem" + i;
             Transform tabTransform = tabItem.transform;
             tabTransform.localPosition = Vector3.zero;
@@ -133,7 +133,7 @@ public class TabContainerController : MonoBehaviour, IMsgHandle
         for (int i = 0; i < mSecondOrderTabNum; i++)
         {
 
-            GameObject tabItem = Instantiate(mSecondOrderTabPrefab, mSecondOrderTabContainer) as GameObject;
+            GameObject tabItem = Instantiate(mSecondOrderTabPrefab, mSecondOrderTabContainer);
             tabItem.name = "SecondOrderTabItem" + i;
             Transform tabTransform = tabItem.transform;
             tabTransform.localPosition = Vector3.zero;

@@ -353,7 +353,7 @@ public class TabImageController : TextureItemBase
 		float textLength = mVideoTitle.Length;    // 一个汉字的字符串长度为1，一个英文字母的字符串长度为1
 		for (int i = 0; i < mVideoTitle.Length; i++) 
 		{
-			int code = (int)mVideoTitle[i];
+			int code = mVideoTitle[i];
 			if (code < 128)
 			{
 				textLength -= 0.5f;

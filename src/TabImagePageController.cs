@@ -50,7 +50,7 @@ public class TabImagePageController : MonoBehaviour
         {
             for (int j = 0; j < mTabImageNum; j++)
             {
-                GameObject tabImage = Instantiate(mTabImagePrefab, mTabImageContainer[i]) as GameObject;
+                GameObject tabImage = Instantiate(mTabImagePrefab, mTabImageContainer[i]);
                 tabImage.gameObject.SetActive(true);
                 tabImage.name = "TabImageItem" + i.ToString() + j.ToString();
                 Transform tabImageTrans = tabImage.transform;

@@ -188,10 +188,10 @@ public class UIManager : MonoBehaviour, IMsgHandle
 
         if (MyJsonClasses.CachePlayerData.PlayerOnly == 1)
         {
-            StartCoroutine(DelayCall(0.5f, new Action(() => {
+            StartCoroutine(DelayCall(0.5f, () => {
                 Debuger.Log("[UIManager] Quit playeronly:1");
                 InterFaceFactory.Device.Quit();
-            })));
+            }));
         }
         else
         {

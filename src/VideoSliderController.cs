@@ -24,8 +24,8 @@ public class VideoSliderController : MonoBehaviour {
                 mCurrentPosition = PlayerManager.Instance.Player.GetCurrentPosition();
                 mDuration = PlayerManager.Instance.Player.GetDuration();
 
-                mCurrentTimeText.text = DXUtil.Millisecond2TimeString(mCurrentPosition).ToString();
-                mRemainingTimeText.text = DXUtil.Millisecond2TimeString(mDuration - mCurrentPosition).ToString();
+                mCurrentTimeText.text = DXUtil.Millisecond2TimeString(mCurrentPosition);
+                mRemainingTimeText.text = DXUtil.Millisecond2TimeString(mDuration - mCurrentPosition);
 
                 mBufferSlider.value = PlayerManager.Instance.Player.GetBufferedPercentage();
                 mPlaySlider.value = PlayerManager.Instance.Player.GetCurrentPercentage();

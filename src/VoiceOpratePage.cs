@@ -32,7 +32,7 @@ public class VoiceOpratePage : VoicePageBase
             mCmdItemOrigin.gameObject.SetActive(true);
             for (int i = 0; i < mHotWordsNum; i++)
             {
-                GameObject go = GameObject.Instantiate(mCmdItemOrigin.gameObject) as GameObject;
+                GameObject go = GameObject.Instantiate(mCmdItemOrigin.gameObject);
                 Transform mTra = go.transform;
                 mTra.SetParent(mItemRoot);
                 mTra.localPosition = Vector3.zero;

@@ -257,11 +257,11 @@ public class VoiceSearchManager : MonoBehaviour, IMsgHandle
             case RecoginizeType.None:
                 break;
             case RecoginizeType.Search:
-                InterFaceFactory.Device.LogEvent(new MyJsonClasses.LogData("u3d_open_voicesearch",context.ToString()));
+                InterFaceFactory.Device.LogEvent(new MyJsonClasses.LogData("u3d_open_voicesearch",context));
                 DataLoader.Instance.GetSearchJsonData(context);
                 break;
             case RecoginizeType.Oprate:
-                InterFaceFactory.Device.LogEvent(new MyJsonClasses.LogData("u3d_open_voiceoprate", context.ToString()));
+                InterFaceFactory.Device.LogEvent(new MyJsonClasses.LogData("u3d_open_voiceoprate", context));
                 bool isExecute = cmdExcecuter.Execut(context.ToLower(), context);//转换为小写
                 if (!isExecute)
                 {
