@@ -13,14 +13,12 @@ public class CmdExecuter : MonoBehaviour
 
     public bool Execut(string content, string param = null,Action callback = null)
     {
-        CmdType std = cmdConfig.GetCmdType(content);
-        return Execut(std, param, callback);
+        return Execut(cmdConfig.GetCmdType(content), param, callback);
     }
 
     public bool Execut(int type, string param = null, Action callback = null)
     {
-        CmdType std = (CmdType)type; 
-        return Execut(std, param, callback);
+        return Execut((CmdType)type, param, callback);
     }
 
     public bool Execut(CmdType type,string param = null, Action callback = null)

@@ -95,9 +95,9 @@ public class DXPlayer : VideoPlayerBase
 
         // setSurface goes through raw JNI because the surface is only a bare native reference, not
         // an AndroidJavaObject, so it cannot be passed through the Call helper.
-        IntPtr methodPut = AndroidJNI.GetMethodID(dxplayer.GetRawClass(), "setSurface", "(Landroid/view/Surface;)V");
+        IntPtr setSurfaceMethod = AndroidJNI.GetMethodID(dxplayer.GetRawClass(), "setSurface", "(Landroid/view/Surface;)V");
         jvalue[] args = new jvalue[1];
-        args[0].l = androidSurface; AndroidJNI.CallVoidMethod(dxplayer.GetRawObject(), methodPut, args);
+        args[0].l = androidSurface; AndroidJNI.CallVoidMethod(dxplayer.GetRawObject(), setSurfaceMethod, args);
         
         InitPlayerEventsInAndroid();
 
@@ -318,8 +318,6 @@ public class DXPlayer : VideoPlayerBase
             dxplayer.Call("release");
         }
     }
-
-    private static Dictionary<string, int> dd = null;
 
     private void OnInitializeFinishAndroidCallBack(string msg)
     {

@@ -10,7 +10,7 @@ public class LinkTextItem : MonoBehaviour
     public void Init(string linkstr)
     {
         linkContent = linkstr;
-        VRInteractiveItem mInteractItem = gameObject.AddComponent<VRInteractiveItem>();
+        gameObject.AddComponent<VRInteractiveItem>();
         VRBtnSelect mVRBtnSelect = gameObject.AddComponent<VRBtnSelect>();
         mVRBtnSelect.OnSelected += () => {
             if (clickLinkTextCallBack != null)

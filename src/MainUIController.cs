@@ -198,9 +198,7 @@ public class MainUIController : MonoBehaviour, IMsgHandle
                 {
                     if(bundle.Contains<string>("jsondata"))
                     {
-                        string mType = bundle.GetValue<string>("type");
-                        string mJsonData = bundle.GetValue<string>("jsondata");
-                        OprateUpdateUIData(mType, mJsonData);
+                        OprateUpdateUIData(bundle.GetValue<string>("type"), bundle.GetValue<string>("jsondata"));
                     }
                 }
                 break;
@@ -209,8 +207,7 @@ public class MainUIController : MonoBehaviour, IMsgHandle
             {
                 if(bundle!=null && bundle.Contains<string>("netstate"))
                 {
-                    string mNetState = bundle.GetValue<string>("netstate");
-                    OprateNetChanged(mNetState);
+                    OprateNetChanged(bundle.GetValue<string>("netstate"));
                 }
                 break;
             }

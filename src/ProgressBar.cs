@@ -34,11 +34,10 @@ public class ProgressBar : UIButton
     public override void Response()
     {
         //控制播放信息跳转
-        Vector3 v = hit.point;
-        float nowx = v.x;
-        float nextx = nowx - originX;
-        float jindu = Math.Abs(nextx)/totalX;
-        PlayerManager.Instance.Player.SeekTo(jindu);
+        float hitX = hit.point.x;
+        float offsetX = hitX - originX;
+        float percentage = Math.Abs(offsetX)/totalX;
+        PlayerManager.Instance.Player.SeekTo(percentage);
     }
 
     private void UpdateProgressBar()
@@ -48,12 +47,10 @@ public class ProgressBar : UIButton
         //播放进度条
         float play = PlayerManager.Instance.Player.GetCurrentPercentage();
         
-        Vector3 positionbuffer = new Vector3(totalX / 2 - buffer * totalX / 2, bufferd.transform.position.y, bufferd.transform.position.z);
-        bufferd.transform.position = positionbuffer;
+        bufferd.transform.position = new Vector3(totalX / 2 - buffer * totalX / 2, bufferd.transform.position.y, bufferd.transform.position.z);
         bufferd.localScale = new Vector3(buffer * totalX, bufferd.localScale.y, bufferd.localScale.z);
         
-        Vector3 positionplay = new Vector3(totalX / 2 - play * totalX / 2, played.transform.position.y, played.transform.position.z);
-        played.transform.position = positionplay;
+        played.transform.position = new Vector3(totalX / 2 - play * totalX / 2, played.transform.position.y, played.transform.position.z);
         played.localScale = new Vector3(play * totalX, played.localScale.y, played.localScale.z);
     }
 }

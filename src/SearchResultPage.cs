@@ -378,8 +378,6 @@ public class SearchResultPage : MonoBehaviour, IMsgHandle
     {
         Singleton<MsgManager>.Instance.SendMsg(MsgID.MainUIShow, null);
         Singleton<CacheVoiceSearchData>.Instance.ClearSearchData();
-        GameObject go = gameObject;
-        Destroy(go);
-        go = null;
+        Destroy(gameObject);
     }
 }

@@ -21,8 +21,7 @@ public class SwitchScene : MonoBehaviour {
 	}
 
 	void DoSwitchScene() {
-		string sceneInfo = string.Empty;
-		sceneInfo = InterFaceFactory.Device.GetSceneFunction();
+		string sceneInfo = InterFaceFactory.Device.GetSceneFunction();
 		if (string.IsNullOrEmpty(sceneInfo)) {
 			Debuger.LogError("can not get data");
 			UnityEngine.SceneManagement.SceneManager.LoadScene(Constant.MovieChooseSceneName);

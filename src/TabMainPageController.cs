@@ -51,9 +51,9 @@ public class TabMainPageController : MonoBehaviour
 				tabImageVec[i].mIsMainPageItem = true;
 				tabImageVec[i].SetFeedItem(mainPageData.feedStream[i]);
 			}
-			for (int i = tabImageVec.Length, j = itemCount; j < i; j++)
+			for (int i = itemCount; i < tabImageVec.Length; i++)
 			{
-				tabImageVec[j].gameObject.SetActive(false);
+				tabImageVec[i].gameObject.SetActive(false);
 			}
 		}
 	}

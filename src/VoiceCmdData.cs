@@ -103,8 +103,7 @@ public class CmdItemConfig
         }
         for (int i = 0; i < cmdConfig.cmditems.Length; i++)
         {
-            var data = cmdConfig.cmditems[i];
-            mItemList.Add(data);
+            mItemList.Add(cmdConfig.cmditems[i]);
         }
     }
 

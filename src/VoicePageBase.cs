@@ -169,8 +169,6 @@ public class VoicePageBase : MonoBehaviour
         {
             onExitCallBack(isforce);
         }
-        GameObject go = gameObject;
-        Destroy(go);
-        go = null;
+        Destroy(gameObject);
     }
 }

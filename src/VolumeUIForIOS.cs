@@ -52,8 +52,7 @@ public class VolumeUIForIOS : MonoBehaviour
                             moveCamera.transform) as GameObject;
             go.name = "VolumeUIForIOS";
         }
-        VolumeUIForIOS volumnUI = go.GetComponent<VolumeUIForIOS>();
-        volumnUI.UpdateVolume();
+        go.GetComponent<VolumeUIForIOS>().UpdateVolume();
     }
 
     IEnumerator AutoDisapperare()

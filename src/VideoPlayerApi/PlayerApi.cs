@@ -61,9 +61,8 @@ namespace VideoPlayerApi
                 }
 
             }
-            int videonum = videoitem.Length;
             //cache data
-            CachePlayerData.VideoNum = videonum;
+            CachePlayerData.VideoNum = videoitem.Length;
             CachePlayerData.VideoType = videotype;
             CachePlayerData.VideoID = videoid;
             CachePlayerData.VideoList = videoitem;
