@@ -59,18 +59,18 @@ public class ControlPanelController : MonoBehaviour
 
             entered = true;
 
-            float dis = (mCameraTransform.rotation.eulerAngles.x - enterAngle) * (1 / (showAllAngle - enterAngle));
+            float alpha = (mCameraTransform.rotation.eulerAngles.x - enterAngle) * (1 / (showAllAngle - enterAngle));
             if (!controlPanel.Locked)
             {
                 if (!controlPanel.IsShowing)
                 {
                     controlPanel.ShowWithoutAnimation();
                 }
-                controlPanel.canvasGroup.alpha = dis;
+                controlPanel.canvasGroup.alpha = alpha;
             }
             lockButtonImage.color = new Color(lockButtonImage.color.r,
                                         lockButtonImage.color.g, 
-                                                lockButtonImage.color.b, dis);
+                                                lockButtonImage.color.b, alpha);
         }
         else
         {

@@ -75,10 +75,10 @@ public class Crosshair : MonoBehaviour
 			RaycastHit hit;
 			if (Physics.Raycast(ray, out hit))
 			{
-				Transform hexTransform = hit.transform;
-				if (hexTransform.gameObject.layer == 5) //UIButton
+				Transform hitTransform = hit.transform;
+				if (hitTransform.gameObject.layer == 5) //UIButton
 				{
-					UIButton uibutton = hexTransform.GetComponent<UIButton>();
+					UIButton uibutton = hitTransform.GetComponent<UIButton>();
 					if (uibuttonIn == uibutton)
 					{
 						GetComponent<Renderer>().enabled = true;

@@ -15,8 +15,8 @@ public class DynamicGridBtn : MonoBehaviour
     void Start ()
     {
         for (int i = 0; i < mNum; ++i) {
-            GameObject obj = Instantiate(mBtnPrefab);
-            obj.transform.SetParent(this.transform);
+            GameObject button = Instantiate(mBtnPrefab);
+            button.transform.SetParent(this.transform);
         }
 	}
 }

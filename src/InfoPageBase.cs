@@ -33,13 +33,13 @@ public class InfoPageBase : TextureItemBase
 	{
 		
 		Debuger.Log("Unity OnGetVideoList1:" + res);
-		JVideoSetResponse rp = JsonUtility.FromJson<JVideoSetResponse>(res);
-		if ( rp.result_code == "0")
+		JVideoSetResponse response = JsonUtility.FromJson<JVideoSetResponse>(res);
+		if ( response.result_code == "0")
 		{
-			if(rp.data.videoSet.videoList != null)
+			if(response.data.videoSet.videoList != null)
 			{
 				
-				JVideoItem[] videoListTemp = rp.data.videoSet.videoList;
+				JVideoItem[] videoListTemp = response.data.videoSet.videoList;
 				int num = videoListTemp.Length;
 				Debuger.Log("Unity OnGetVideoList1: videoList.length = " + num);
 				InfoData.FeedItemData.videoSet.videoList = new JVideoItem[num];

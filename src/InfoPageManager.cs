@@ -44,15 +44,15 @@ public class InfoPageManager : Singleton<InfoPageManager>
             }
 
             InfoType type = GetInfoType(data);
-            UnityEngine.Object obj = Resources.Load(GetPathByInfoType(type));
-            if(obj == null)
+            UnityEngine.Object prefab = Resources.Load(GetPathByInfoType(type));
+            if(prefab == null)
             {
                 Debuger.LogError("can not find the resource:" + GetPathByInfoType(type));
                 return;
             }
 
             Transform parent = MainUIController.Instance.InfoPageRoot;
-            GameObject page = Instantiate(obj) as GameObject;
+            GameObject page = Instantiate(prefab) as GameObject;
             Transform pageTransform = page.transform;
             // Assigning parent directly keeps the world transform, so local position, scale and
             // rotation are reset right after.
@@ -243,23 +243,23 @@ public class InfoPageManager : Singleton<InfoPageManager>
     {
         // The kind's prefab name is appended to this folder, e.g. Normal gives
         // MovieUI/InfoPage/InfoPageNormal; None adds nothing and yields only the folder path.
-        string prefix = "MovieUI/InfoPage/";
+        string path = "MovieUI/InfoPage/";
 
         switch (type)
         {
             case InfoType.Normal:
-                prefix += "InfoPageNormal";
+                path += "InfoPageNormal";
                 break;
             case InfoType.Set:
-                prefix += "InfoPageSet";
+                path += "InfoPageSet";
                 break;
             case InfoType.Series:
-                prefix += "InfoPageSeries";
+                path += "InfoPageSeries";
                 break;
             default:
                 break;
         }
 
-        return prefix;
+        return path;
     }
 }

@@ -149,8 +149,8 @@ public class InfoPageSeries : InfoPageBase {
 
 	private void MoveLastPage()
 	{
-		int nextpage = CurPage - 1;
-		if (nextpage < 1 || nextpage > TotalPage)
+		int prevPage = CurPage - 1;
+		if (prevPage < 1 || prevPage > TotalPage)
 		{
 			return;
 		}

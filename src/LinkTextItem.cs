@@ -11,8 +11,8 @@ public class LinkTextItem : MonoBehaviour
     {
         linkContent = linkstr;
         gameObject.AddComponent<VRInteractiveItem>();
-        VRBtnSelect mVRBtnSelect = gameObject.AddComponent<VRBtnSelect>();
-        mVRBtnSelect.OnSelected += () => {
+        VRBtnSelect btnSelect = gameObject.AddComponent<VRBtnSelect>();
+        btnSelect.OnSelected += () => {
             if (clickLinkTextCallBack != null)
             {
                 Debuger.Log("click LinkTextItem:" + linkstr);

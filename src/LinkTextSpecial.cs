@@ -62,12 +62,12 @@ public class LinkTextSpecial : MonoBehaviour
             for (int i = 0; i < linktextList.Length; i++)
             {
                 //通过计算得到当前链接文本的位置
-                LinkData tldata = new LinkData();
-                tldata.linkContext = linktextList[i];
+                LinkData linkData = new LinkData();
+                linkData.linkContext = linktextList[i];
                 int nowLine = textIndex / _maxWordsPerLine;
                 float xleft = (textIndex % _maxWordsPerLine) * _width / _maxWordsPerLine;
                 float yleft = (nowLine + 1) * lineHeight;
-                textIndex += tldata.linkContext.Length;
+                textIndex += linkData.linkContext.Length;
                 if (i != linktextList.Length - 1)
                 {
                     textIndex += 1;  //加上中间的符号
@@ -75,9 +75,9 @@ public class LinkTextSpecial : MonoBehaviour
                 nowLine = textIndex / _maxWordsPerLine;
                 float xright = (textIndex % _maxWordsPerLine) * _width / _maxWordsPerLine;
                 float yright = nowLine * lineHeight;
-                tldata.lowerLeftCorner = new Vector2(xleft, yleft);
-                tldata.upperRightCorner = new Vector2(xright, yright);
-                CreateALinkTextItem(tldata);
+                linkData.lowerLeftCorner = new Vector2(xleft, yleft);
+                linkData.upperRightCorner = new Vector2(xright, yright);
+                CreateALinkTextItem(linkData);
             }
         }
     }
@@ -104,10 +104,10 @@ public class LinkTextSpecial : MonoBehaviour
         else
         {
             GameObject go = new GameObject("LinkTextItem");
-            Transform mTra = go.transform;
-            mTra.parent = transform;
-            mTra.localPosition = Vector3.zero;
-            mTra.localScale = Vector3.one;
+            Transform itemTransform = go.transform;
+            itemTransform.parent = transform;
+            itemTransform.localPosition = Vector3.zero;
+            itemTransform.localScale = Vector3.one;
             BoxCollider bbox = go.AddComponent<BoxCollider>();
             LinkTextItem lt = go.AddComponent<LinkTextItem>();
             lt.Init(data.linkContext);

@@ -102,11 +102,11 @@ public class MainUIController : MonoBehaviour, IMsgHandle
         mTabContainerController.gameObject.SetActive(true);
         mTabMainPageController.gameObject.SetActive(true);
         mTabImagePageController.gameObject.SetActive(true);
-        bool net = Application.internetReachability != NetworkReachability.NotReachable;
+        bool isNetReachable = Application.internetReachability != NetworkReachability.NotReachable;
 
         if (InstanceCache.DataCenter.HomeCache.CategoryList == null)
         {
-            if (net)
+            if (isNetReachable)
             {
                 isInit = true;
                 DataLoader.Instance.GetTabJsonData();

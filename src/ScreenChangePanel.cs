@@ -67,16 +67,16 @@ public class ScreenChangePanel : VRPanel
         itemClickCallBack = callback;
         for (int i = 0; i < mButtonList.Length; i++)
         {
-            var svalue = mButtonList[i];
-            VRSelect script = svalue.SwitchButton;
+            var buttonData = mButtonList[i];
+            VRSelect script = buttonData.SwitchButton;
             var item = script.GetComponent<VRInteractiveItem>();
-            script.OnButtonSelected = () => { OnClickButton(svalue); };
+            script.OnButtonSelected = () => { OnClickButton(buttonData); };
             item.OnOver += () => {
                 script.gameObject.GetComponentInChildren<Image>().color = mSelectColor;
             };
             item.OnOut+=()=>
             {
-                if(svalue!=mCurBtn)
+                if(buttonData!=mCurBtn)
                 script.gameObject.GetComponentInChildren<Image>().color = mNormalColor;
             };
         }

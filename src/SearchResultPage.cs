@@ -114,21 +114,21 @@ public class SearchResultPage : MonoBehaviour, IMsgHandle
         Debuger.LogError("the content is:" + content);
         content = NormalizeElement(content);
         Debuger.LogError("NormalizeElement content is:" + content);
-        string[] lists = null;
+        string[] words = null;
         if(content.Contains("；"))
-            lists = content.Split('；');
-        if (lists != null && lists.Length >1)
+            words = content.Split('；');
+        if (words != null && words.Length >1)
         {
-            string mContent = string.Format("搜索：{0}　　　或者您要搜索的是　", lists[0]);
+            string heading = string.Format("搜索：{0}　　　或者您要搜索的是　", words[0]);
             mLinkText.gameObject.SetActive(true);
-            string mLink = string.Empty;
-            for (int i = 1; i < lists.Length && i <= mMaxReclaimWords; i++)
+            string links = string.Empty;
+            for (int i = 1; i < words.Length && i <= mMaxReclaimWords; i++)
             {
-                mLink += lists[i];
-                if (i != lists.Length - 1 && i < mMaxReclaimWords)
-                    mLink += '，';
+                links += words[i];
+                if (i != words.Length - 1 && i < mMaxReclaimWords)
+                    links += '，';
             }
-            mLinkText.SetData(mContent, mLink, 68, 5.3f, 34,2);
+            mLinkText.SetData(heading, links, 68, 5.3f, 34,2);
             mLinkText.clickLinkTextCallBack += OnClickLinkText;
         } 
         else
@@ -197,17 +197,17 @@ public class SearchResultPage : MonoBehaviour, IMsgHandle
             EnableNextBtn();
         }
 
-        int mDataIndex = mCurrentPageIndex * mTabImageNum;
-        int mLeftNum = mDataList.Length - mDataIndex;
-        if (mLeftNum < mTabImageNum)
+        int itemOffset = mCurrentPageIndex * mTabImageNum;
+        int leftNum = mDataList.Length - itemOffset;
+        if (leftNum < mTabImageNum)
         {
-            for (int i = 0; i < mLeftNum; i++)
+            for (int i = 0; i < leftNum; i++)
             {
-                mTabImageVec[containerIndex, i].SetFeedItem(mDataList[mDataIndex + i]);
+                mTabImageVec[containerIndex, i].SetFeedItem(mDataList[itemOffset + i]);
                 mTabImageVec[containerIndex, i].gameObject.GetComponent<CanvasGroup>().alpha = 1;
                 mTabImageVec[containerIndex, i].SwitchBtnAvailable(true);
             }
-            for (int i = mLeftNum; i < mTabImageNum; i++)
+            for (int i = leftNum; i < mTabImageNum; i++)
             {
                 mTabImageVec[containerIndex, i].gameObject.GetComponent<CanvasGroup>().alpha = 0;
                 mTabImageVec[containerIndex, i].SwitchBtnAvailable(false);
@@ -217,7 +217,7 @@ public class SearchResultPage : MonoBehaviour, IMsgHandle
         {
             for (int i = 0; i < mTabImageNum; i++)
             {
-                mTabImageVec[containerIndex, i].SetFeedItem(mDataList[mDataIndex + i]);
+                mTabImageVec[containerIndex, i].SetFeedItem(mDataList[itemOffset + i]);
                 mTabImageVec[containerIndex, i].gameObject.GetComponent<CanvasGroup>().alpha = 1;
                 mTabImageVec[containerIndex, i].SwitchBtnAvailable(true);
             }
@@ -237,13 +237,13 @@ public class SearchResultPage : MonoBehaviour, IMsgHandle
             EnableNextBtn();
         }
 
-        int mVideoItemIndex = mCurrentPageIndex * mTabImageNum;
+        int itemOffset = mCurrentPageIndex * mTabImageNum;
         Debuger.Log("AddPageData: mCurrentPageIndex " + mCurrentPageIndex + " ;mVideoItemList.Count " + mDataList.Length + " ;CurrentImageContainer " + mCurrentImageContainer);
         for (int i = 0; i < mTabImageNum; i++)
         {
             if (mTabImageVec[mCurrentImageContainer, i].gameObject.GetComponent<CanvasGroup>().alpha == 0)
             {
-                mTabImageVec[mCurrentImageContainer, i].SetFeedItem(mDataList[mVideoItemIndex + i]);
+                mTabImageVec[mCurrentImageContainer, i].SetFeedItem(mDataList[itemOffset + i]);
                 mTabImageVec[mCurrentImageContainer, i].gameObject.GetComponent<CanvasGroup>().alpha = 1;
             }
 

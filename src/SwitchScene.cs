@@ -27,15 +27,15 @@ public class SwitchScene : MonoBehaviour {
 			UnityEngine.SceneManagement.SceneManager.LoadScene(Constant.MovieChooseSceneName);
 			return;
 		}
-		JDefaultSceneInfo jdsi = JsonUtility.FromJson<JDefaultSceneInfo> (sceneInfo);
-		Debuger.Log("Unity SwitchScene: " + jdsi.scene);
+		JDefaultSceneInfo defaultSceneInfo = JsonUtility.FromJson<JDefaultSceneInfo> (sceneInfo);
+		Debuger.Log("Unity SwitchScene: " + defaultSceneInfo.scene);
 
-		if (jdsi != null && jdsi.scene == Constant.MovieChooseSceneName) {
+		if (defaultSceneInfo != null && defaultSceneInfo.scene == Constant.MovieChooseSceneName) {
 			UnityEngine.SceneManagement.SceneManager.LoadScene(Constant.MovieChooseSceneName);
-		}else if (jdsi != null && jdsi.scene == Constant.MoviePlaySceneName) {
-			PlayerApi.StartPlayVideo(jdsi.videoID, jdsi.videoItem, jdsi.label, jdsi.feedType, jdsi.defaultPlayVideoIndex, jdsi.playerOnly);
+		}else if (defaultSceneInfo != null && defaultSceneInfo.scene == Constant.MoviePlaySceneName) {
+			PlayerApi.StartPlayVideo(defaultSceneInfo.videoID, defaultSceneInfo.videoItem, defaultSceneInfo.label, defaultSceneInfo.feedType, defaultSceneInfo.defaultPlayVideoIndex, defaultSceneInfo.playerOnly);
 		}else {
-			Debuger.LogError("Unity SwitchScene: imvalid default scene name: "+ jdsi.scene);
+			Debuger.LogError("Unity SwitchScene: imvalid default scene name: "+ defaultSceneInfo.scene);
 			UnityEngine.SceneManagement.SceneManager.LoadScene(Constant.MovieChooseSceneName);
 		}
 	}

@@ -250,18 +250,18 @@ public class TabContainerController : MonoBehaviour, IMsgHandle
                     && int.TryParse(indexes[0], out firstorderindex)
                     && int.TryParse(indexes[1], out secondorderindex))
                 {
-                    int abOffset = (secondorderindex + 1) % 9;
-                    if (abOffset == 0)
+                    int secondOffset = (secondorderindex + 1) % 9;
+                    if (secondOffset == 0)
                     {
-                        abOffset = (secondorderindex + 1) / 9 - 1;
+                        secondOffset = (secondorderindex + 1) / 9 - 1;
                     }
                     else
                     {
-                        abOffset = (secondorderindex + 1) / 9;
+                        secondOffset = (secondorderindex + 1) / 9;
                     }
 
-                    abOffset *= 9;
-                    HandleChooseTab1(firstorderindex, secondorderindex, true, abOffset);
+                    secondOffset *= 9;
+                    HandleChooseTab1(firstorderindex, secondorderindex, true, secondOffset);
                 }
             }
             else
@@ -395,15 +395,15 @@ public class TabContainerController : MonoBehaviour, IMsgHandle
 
         MainUIController.Instance.HideMainPage();
 
-        string index2 = string.Empty;
+        string pageCategory = string.Empty;
         if(mCategoryList.categoryList[firstOrderTabSelect].secondary.Length > 0)
         {
-            index2 = mCategoryList.categoryList[firstOrderTabSelect].secondary[index].pageCategory;
+            pageCategory = mCategoryList.categoryList[firstOrderTabSelect].secondary[index].pageCategory;
         }else
         {
-            index2 = mCategoryList.categoryList[firstOrderTabSelect].category.pageCategory;
+            pageCategory = mCategoryList.categoryList[firstOrderTabSelect].category.pageCategory;
         }
-        MainUIController.Instance.ShowImagePage(index2, refreshData);
+        MainUIController.Instance.ShowImagePage(pageCategory, refreshData);
     }
 
     /// <summary>

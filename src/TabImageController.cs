@@ -199,18 +199,18 @@ public class TabImageController : TextureItemBase
         else
         {
             string url;
-            string size;
+            string suffix;
             if (mIsVertical)
             {
                 url = mVerticalThumb;
-                size = "s_svertical";
+                suffix = "s_svertical";
             }
             else
             {
                 url = mThumbnailUrl;
-                size = "s_small";
+                suffix = "s_small";
             }
-            SetTexData(url, size, false);
+            SetTexData(url, suffix, false);
         }
     }
 

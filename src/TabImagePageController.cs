@@ -163,17 +163,17 @@ public class TabImagePageController : MonoBehaviour
 
     }
 
-	public void updateTabPageData(InstanceCache.HomeTabPageData mTabPageCache)
+	public void updateTabPageData(InstanceCache.HomeTabPageData tabPageCache)
 	{
-		this.PageCategory = mTabPageCache.PageCategory;
-		this.mVRFormat = mTabPageCache.VRFormat;
-		this.PageOffset = mTabPageCache.PageOffset;
-		this.currentPageNum = mTabPageCache.CurrentPageNum;
-		this.currentPageIndex = mTabPageCache.CurrentPageIndex;
-		this.mNeedLoad = mTabPageCache.NeedLoad;
-		this.mNoMoreData = mTabPageCache.NoMoreData;
-		this.mVideoItemList = mTabPageCache.VideoItemList;
-		this.mFilterIDHashSet = mTabPageCache.FilterIDHashSet;
+		this.PageCategory = tabPageCache.PageCategory;
+		this.mVRFormat = tabPageCache.VRFormat;
+		this.PageOffset = tabPageCache.PageOffset;
+		this.currentPageNum = tabPageCache.CurrentPageNum;
+		this.currentPageIndex = tabPageCache.CurrentPageIndex;
+		this.mNeedLoad = tabPageCache.NeedLoad;
+		this.mNoMoreData = tabPageCache.NoMoreData;
+		this.mVideoItemList = tabPageCache.VideoItemList;
+		this.mFilterIDHashSet = tabPageCache.FilterIDHashSet;
 		this.LoadPageData(mCurrentImageContainer);
 	}
 

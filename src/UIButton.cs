@@ -59,11 +59,11 @@ public class UIButton : MonoBehaviour
 		}
 	}
 
-	public void CrossHairEnter(RaycastHit ray)
+	public void CrossHairEnter(RaycastHit hitInfo)
 	{
 		isCrosshairIn = true;
 		crosshairStayTime = 0;
-		hit = ray;
+		hit = hitInfo;
 	}
 
 	public void CrossHairExit()

@@ -33,11 +33,11 @@ public class VoiceOpratePage : VoicePageBase
             for (int i = 0; i < mHotWordsNum; i++)
             {
                 GameObject go = GameObject.Instantiate(mCmdItemOrigin.gameObject);
-                Transform mTra = go.transform;
-                mTra.SetParent(mItemRoot);
-                mTra.localPosition = Vector3.zero;
-                mTra.localScale = Vector3.one;
-                mTra.localRotation = Quaternion.Euler(Vector3.zero);
+                Transform itemTransform = go.transform;
+                itemTransform.SetParent(mItemRoot);
+                itemTransform.localPosition = Vector3.zero;
+                itemTransform.localScale = Vector3.one;
+                itemTransform.localRotation = Quaternion.Euler(Vector3.zero);
                 mCmdItemList.Add(go.GetComponent<CommondItem>());
             }
             mCmdItemOrigin.gameObject.SetActive(false);
@@ -95,9 +95,9 @@ public class VoiceOpratePage : VoicePageBase
         Dictionary<int, int> dic = new Dictionary<int, int>();
         while (dic.Count != num)
         {
-            int count = UnityEngine.Random.Range(min, max);
-            if (!dic.ContainsKey(count))
-                dic.Add(count, count);
+            int randomNum = UnityEngine.Random.Range(min, max);
+            if (!dic.ContainsKey(randomNum))
+                dic.Add(randomNum, randomNum);
         }
         int i = 0;
         foreach (KeyValuePair<int, int> pair in dic)

@@ -135,17 +135,17 @@ public class VoiceSearchPage : VoicePageBase, IMsgHandle
     private int[] GetRandomNum(int min,int max,int num)
     {
         int[] randoms = new int[num];
-        Dictionary<int, int> intToInt = new Dictionary<int, int>();
-        while (intToInt.Count != num)
+        Dictionary<int, int> picked = new Dictionary<int, int>();
+        while (picked.Count != num)
         {
-            var result1 = Random.Range(min, max);
-            if (!intToInt.ContainsKey(result1))
+            var candidate = Random.Range(min, max);
+            if (!picked.ContainsKey(candidate))
             {
-                intToInt.Add(result1, result1);
+                picked.Add(candidate, candidate);
             }
         }
         int index = 0;
-        foreach (var r in intToInt)
+        foreach (var r in picked)
         {
             randoms[index] = r.Value;
             index++;

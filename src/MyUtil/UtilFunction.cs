@@ -18,11 +18,11 @@ namespace MyUtil
                 return string.Empty;
             }
             string newStr = string.Empty;
-            bool flag = false;
+            bool hasSpace = false;
             int last = 0;
             for (int i = 0; i < str.Length; ++i) {
                 if (str[i] == ' ') {
-                    flag = true;
+                    hasSpace = true;
                     if (i > last) {
                         newStr = newStr + str.Substring(last, i - last) + "　";
                     } else {
@@ -34,7 +34,7 @@ namespace MyUtil
             if (last < str.Length) {
                 newStr += str.Substring(last, str.Length - last);
             }
-            if (!flag) {
+            if (!hasSpace) {
                 newStr = str;
             }
             return newStr;
