@@ -144,7 +144,7 @@ public class CmdExecuter : MonoBehaviour
         if (data != null && data.data != null && data.data.videoList != null && data.data.videoList.Length > 0)
         {
             JFeedItem currentFeedItem = data.data.videoList[0];
-            if (currentFeedItem.type == 2 || currentFeedItem.type == 4)//专辑
+            if (currentFeedItem.type == Constant.VIDEOTYPE_SET || currentFeedItem.type == Constant.VIDEOTYPE_SERIES)//专辑
             {
                 if (currentFeedItem.videoSet != null && currentFeedItem.videoSet.videoList != null)
                 {

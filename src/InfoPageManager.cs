@@ -201,15 +201,15 @@ public class InfoPageManager : Singleton<InfoPageManager>
         {
             type = InfoType.None;
         }
-        else if(data.FeedItemData.type == 0 || data.FeedItemData.type == 5)
+        else if(data.FeedItemData.type == Constant.VIDEOTYPE_SINGLE || data.FeedItemData.type == Constant.VIDEOTYPE_LIVE)
         {
             type = InfoType.Normal;
         }
-        else if(data.FeedItemData.type == 4)
+        else if(data.FeedItemData.type == Constant.VIDEOTYPE_SERIES)
         {
             type = InfoType.Series;
         }
-        else if(data.FeedItemData.type == 2)
+        else if(data.FeedItemData.type == Constant.VIDEOTYPE_SET)
         {
             type = InfoType.Set;
         }

@@ -212,9 +212,9 @@ public class PlayerManager : MonoBehaviour
 
     private void InitData()
     {
-        if ( MyJsonClasses.CachePlayerData.VideoType == 0 || MyJsonClasses.CachePlayerData.VideoType == 5 )
+        if ( MyJsonClasses.CachePlayerData.VideoType == Constant.VIDEOTYPE_SINGLE || MyJsonClasses.CachePlayerData.VideoType == Constant.VIDEOTYPE_LIVE )
         {
-            if ( MyJsonClasses.CachePlayerData.VideoType == 5 )
+            if ( MyJsonClasses.CachePlayerData.VideoType == Constant.VIDEOTYPE_LIVE )
             {
                 videoListType = VideoListType.Live;
                 mUIManager.VideoSlider.gameObject.SetActive( false );
@@ -228,9 +228,9 @@ public class PlayerManager : MonoBehaviour
             mUIManager.PrevButton.Enable = false;
             mUIManager.NextButton.Enable = false;
         }
-        else if ( MyJsonClasses.CachePlayerData.VideoType == 2 || MyJsonClasses.CachePlayerData.VideoType == 4 )
+        else if ( MyJsonClasses.CachePlayerData.VideoType == Constant.VIDEOTYPE_SET || MyJsonClasses.CachePlayerData.VideoType == Constant.VIDEOTYPE_SERIES )
         {
-            if ( MyJsonClasses.CachePlayerData.VideoType == 4 )
+            if ( MyJsonClasses.CachePlayerData.VideoType == Constant.VIDEOTYPE_SERIES )
             {
                 videoListType = VideoListType.Series;
             }
@@ -527,7 +527,7 @@ public class PlayerManager : MonoBehaviour
             return string.Empty;
         }
 
-        if ( MyJsonClasses.CachePlayerData.VideoType == 5 )
+        if ( MyJsonClasses.CachePlayerData.VideoType == Constant.VIDEOTYPE_LIVE )
         {
             return InterFaceFactory.Device.ParseVideoUrl(videoInfo.videoUrl, videoInfo.vRFormat, true);
         }
@@ -654,10 +654,10 @@ public class PlayerManager : MonoBehaviour
         string videotype;
         switch (MyJsonClasses.CachePlayerData.VideoType)
         {
-            case 0: videotype = "video"; break;
-            case 2: videotype = "videoSet"; break;
-            case 4: videotype = "videoSeries"; break;
-            case 5: videotype = "live"; break;
+            case Constant.VIDEOTYPE_SINGLE: videotype = "video"; break;
+            case Constant.VIDEOTYPE_SET: videotype = "videoSet"; break;
+            case Constant.VIDEOTYPE_SERIES: videotype = "videoSeries"; break;
+            case Constant.VIDEOTYPE_LIVE: videotype = "live"; break;
             default: videotype = "video"; break;
         }
 

@@ -250,17 +250,17 @@ public class TabContainerController : MonoBehaviour, IMsgHandle
                     && int.TryParse(indexes[0], out firstorderindex)
                     && int.TryParse(indexes[1], out secondorderindex))
                 {
-                    int secondOffset = (secondorderindex + 1) % 9;
+                    int secondOffset = (secondorderindex + 1) % MAXSECONDTAB;
                     if (secondOffset == 0)
                     {
-                        secondOffset = (secondorderindex + 1) / 9 - 1;
+                        secondOffset = (secondorderindex + 1) / MAXSECONDTAB - 1;
                     }
                     else
                     {
-                        secondOffset = (secondorderindex + 1) / 9;
+                        secondOffset = (secondorderindex + 1) / MAXSECONDTAB;
                     }
 
-                    secondOffset *= 9;
+                    secondOffset *= MAXSECONDTAB;
                     HandleChooseTab1(firstorderindex, secondorderindex, true, secondOffset);
                 }
             }

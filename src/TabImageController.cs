@@ -88,7 +88,7 @@ public class TabImageController : TextureItemBase
     public void SetFeedItem(JFeedItem feedItem)
     {
 		mFeedItem = feedItem;
-        if (mFeedItem.type == 0 && mFeedItem.video.video.isLocal == 1)		    // 本地视频
+        if (mFeedItem.type == Constant.VIDEOTYPE_SINGLE && mFeedItem.video.video.isLocal == 1)		    // 本地视频
         {
             if (!mIsMainPageItem)
             {
@@ -108,7 +108,7 @@ public class TabImageController : TextureItemBase
             mVideoList = new JVideoItem[1];
             mVideoList[0] = feedItem.video;
         }
-        else if (mFeedItem.type == 0 || mFeedItem.type == 5)	                // 网络单个短视频 or 直播 type = 5
+        else if (mFeedItem.type == Constant.VIDEOTYPE_SINGLE || mFeedItem.type == Constant.VIDEOTYPE_LIVE)	                // 网络单个短视频 or 直播 type = 5
         {
             if (!mIsMainPageItem)
             {
@@ -129,7 +129,7 @@ public class TabImageController : TextureItemBase
             mVideoList = new JVideoItem[1];
             mVideoList[0] = feedItem.video;
         }
-        else if (mFeedItem.type == 2 || mFeedItem.type == 4)                    // 电视剧 or 电影
+        else if (mFeedItem.type == Constant.VIDEOTYPE_SET || mFeedItem.type == Constant.VIDEOTYPE_SERIES)                    // 电视剧 or 电影
         {
             if (!mIsMainPageItem)
             {
@@ -192,7 +192,7 @@ public class TabImageController : TextureItemBase
 
         SetText(mVideoTitle);
         
-        if (mFeedItem.type == 0 && mFeedItem.video.video.isLocal > 0)
+        if (mFeedItem.type == Constant.VIDEOTYPE_SINGLE && mFeedItem.video.video.isLocal > 0)
         {
             SetTexData(mThumbnailUrl, mVideoUrl, true);
         }
@@ -320,18 +320,18 @@ public class TabImageController : TextureItemBase
             return;
         }
         string page = mIsMainPageItem ? "u3d_home_page" : "u3d_category";
-        if (mFeedItem.type == 0 && mFeedItem.video.video.isLocal > 0)
+        if (mFeedItem.type == Constant.VIDEOTYPE_SINGLE && mFeedItem.video.video.isLocal > 0)
         {
             // 本地视频
             Debuger.Log("Unity TabImageController paly local video");
             VideoPlayerApi.PlayerApi.StartPlayVideo(mFeedItem, new LogData(page, "local video", mVideoId, 0L), -1, 0);
         }
-        else if (mFeedItem.type == 0 || mFeedItem.type == 5) 
+        else if (mFeedItem.type == Constant.VIDEOTYPE_SINGLE || mFeedItem.type == Constant.VIDEOTYPE_LIVE) 
         {
             // 网络播放一个短视频
 			VideoPlayerApi.PlayerApi.StartPlayVideo(mFeedItem, new LogData(page, "online index or live video", mVideoId, 0L), -1, 0);
         }
-        else if (mFeedItem.type == 2 || mFeedItem.type == 4)
+        else if (mFeedItem.type == Constant.VIDEOTYPE_SET || mFeedItem.type == Constant.VIDEOTYPE_SERIES)
         {
             // 播放电视剧
             if (mVideoList != null)

@@ -57,7 +57,7 @@ namespace MyJsonClasses
             int videonum = 0;
             string videoID = string.Empty;
             JVideoItem[] videoList = null;
-            if (data.type == 0 || data.type == 5) {   // single video
+            if (data.type == Constant.VIDEOTYPE_SINGLE || data.type == Constant.VIDEOTYPE_LIVE) {   // single video
                 if (data.video == null || data.video.video == null) {
                     Debuger.LogError("[CachePlayerData] BuildCacheData data.video is null");
                     return false;
@@ -66,7 +66,7 @@ namespace MyJsonClasses
                 videoID = data.video.video.id;
                 videoList = new JVideoItem[1];
                 videoList[0] = data.video;
-            } else if (data.type == 2 || data.type == 4) { // series or live
+            } else if (data.type == Constant.VIDEOTYPE_SET || data.type == Constant.VIDEOTYPE_SERIES) { // set or series
                 if (data.videoSet == null || data.videoSet.videoList == null) {
                     Debuger.LogError("[CachePlayerData] BuildCacheData data.videoSet is null");
                     return false;
