@@ -30,7 +30,7 @@ public class PlayerManager : MonoBehaviour
         }
     }
 
-    public PlayerManager.VideoListType videoListType { get; private set; }
+    public VideoListType videoListType { get; private set; }
 
     public int CurrentVideoIndex { get; private set; }
 
@@ -170,7 +170,7 @@ public class PlayerManager : MonoBehaviour
 
     private void InitDataForTest()
     {
-        videoListType = PlayerManager.VideoListType.Single;
+        videoListType = VideoListType.Single;
         videoList = new MyJsonClasses.JVideoItem[3];
         videoList[ 0 ] = new MyJsonClasses.JVideoItem();
         videoList[ 0 ].video = new MyJsonClasses.JVideoInfo();
@@ -323,7 +323,7 @@ public class PlayerManager : MonoBehaviour
 
         ScreenController.SwitchToReadyScreen();
 
-        if ( videoListType == PlayerManager.VideoListType.Set || videoListType == PlayerManager.VideoListType.Series )
+        if ( videoListType == VideoListType.Set || videoListType == VideoListType.Series )
         {
             if ( mUIManager.SelectionPanel.HasNext( CurrentVideoIndex ) )
             {
@@ -630,11 +630,11 @@ public class PlayerManager : MonoBehaviour
         {
             switch ( videoListType )
             {
-                case PlayerManager.VideoListType.Single:
-                case PlayerManager.VideoListType.Set:
+                case VideoListType.Single:
+                case VideoListType.Set:
                     HistoryHelper.SetVideoHistory( CurrentVideo.id, null, mIsCompleted ? int.MaxValue : position, duration );
                     break;
-                case PlayerManager.VideoListType.Series:
+                case VideoListType.Series:
                     HistoryHelper.SetVideoHistory( CurrentVideo.id, mSetOrSeriesId, mIsCompleted ? int.MaxValue : position, duration );
                     break;
             }

@@ -44,7 +44,7 @@ namespace VideoPlayerApi
         public static void StartPlayVideo(string videoid, JVideoItem[] videoitem, string logevent, int videotype, int defaultvideoindex = -1, int playeronly = 0)
         {
             
-            Debuger.Assert((((videoitem != null) && (videoitem[0].video.videoUrl != null)) && (videoitem[0].video.videoUrl != string.Empty)));
+            Debuger.Assert(videoitem != null && videoitem[0].video.videoUrl != null && videoitem[0].video.videoUrl != string.Empty);
             Debuger.Log("Unity MainUIController StartPlayVideo :" + videoitem.Length + " " + videoitem[0].video.videoUrl);
 
             String curScence = SceneManager.GetActiveScene().name;
