@@ -56,15 +56,15 @@ public class InfoPageNormal : InfoPageBase {
 		yield return new WaitForEndOfFrame();
 		yield return new WaitForEndOfFrame();
 		Vector3 pos = rtran.anchoredPosition3D;
-		ContentSizeFitter filter = mBodyText.GetComponent<ContentSizeFitter>();
+		ContentSizeFitter fitter = mBodyText.GetComponent<ContentSizeFitter>();
 		if (rtran.rect.height > 9.2f) {
-			if (filter != null) {
-				filter.enabled = false;
+			if (fitter != null) {
+				fitter.enabled = false;
 			}
 			rtran.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, 9.2f);
 		} else {
-			if (filter != null) {
-				filter.enabled = true;
+			if (fitter != null) {
+				fitter.enabled = true;
 			}
 		}
 		float offset = (rtran.rect.height - mBodyTextOriginPosy) * 0.1f;

@@ -1,5 +1,5 @@
 /**
- * @file SendLog.cs
+ * @file LogData.cs
  * @brief 与发送日志相关的数据
  * @date 2017/04/01
  * @version V1.0.0
